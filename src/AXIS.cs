@@ -1,0 +1,9 @@
+/// <summary>
+/// Axis names; values 0 to 2 in declaration order.
+/// </summary>
+enum AXIS
+{
+    X,
+    Y,
+    Z
+}

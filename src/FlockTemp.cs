@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class FlockTemp : MonoBehaviour
+{
+    public Flock Flock;
+    public GameObject Agent;
+    /// <summary>
+    /// All agents spawn at the origin and are left to separate through avoidance.
+    /// </summary>
+    public int Nb; // The number of agents
+
+    void Start()
+    {
+        for (int i = 0; i < Nb; i++)
+        {
+            Flock.InstantiateFlockAgent(Agent, Vector3.zero);
+        }
+    }
+
+    void Update()
+    {
+        if (!Input.GetMouseButtonDown(1))
+        {
+            return;
+        }
+        
+        // Only hits on layer 14 count as move orders.
+        if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit _hit, Mathf.Infinity, 1 << 14))
+        {
+            return;
+        }
+
+        foreach (FlockAgent _agent in Flock.agents)
+        {
+            _agent.IsStopped = false;
+            // A right click sends every agent in the flock to the same point.
+            _agent.SetDestination(_hit.point, false);
+        }
+    }
+}

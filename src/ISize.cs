@@ -1,0 +1,7 @@
+/// <summary>
+/// Reports an entity's radius through a type-independent call.
+/// </summary>
+public interface ISize
+{
+    float GetEntityRadius();
+}
