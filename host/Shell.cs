@@ -1,0 +1,342 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The player's side of the host: each typed command drives the engine stand-in (frames, input,
+    /// UI events) or reads and sets what an inspector would, and returns what it printed and did.
+    /// </summary>
+    public class Shell
+    {
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        private int errorsSeen;
+
+        /// <summary>Resets the engine, loads the first scene and runs its first frame.</summary>
+        public string Start(string scene)
+        {
+            return Capture(() =>
+            {
+                Runtime.Reset();
+                errorsSeen = 0;
+                Scenes.Register();
+                Runtime.LoadNow(scene);
+                Runtime.Frame();
+                return "scene: " + SceneManager.GetActiveScene().name;
+            });
+        }
+
+        public string Execute(string line)
+        {
+            List<string> args = Split(line);
+            if (args.Count == 0) return "";
+            return Capture(() => Run(args[0], args.GetRange(1, args.Count - 1)));
+        }
+
+        /// <summary>Runs a command with the game's own output (logs, sounds) and new errors gathered.</summary>
+        private string Capture(Func<string> command)
+        {
+            TextWriter was = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            string result;
+            try { result = command(); }
+            catch (Exception e) { result = "failed: " + e.Message; }
+            finally { Console.SetOut(was); }
+            StringBuilder text = new StringBuilder(output.ToString());
+            if (!string.IsNullOrEmpty(result)) text.AppendLine(result);
+            for (; errorsSeen < Runtime.errors.Count; errorsSeen++) text.AppendLine("error: " + Runtime.errors[errorsSeen]);
+            return text.ToString();
+        }
+
+        private string Run(string command, List<string> a)
+        {
+            switch (command)
+            {
+                case "frames": return Frames(int.Parse(a[0]));
+                case "wait": return Frames((int)Math.Ceiling(float.Parse(a[0], Inv) / Runtime.Step - 1e-4));
+                case "scene": return SceneManager.GetActiveScene().name;
+                case "click": return Click(a[0]);
+                case "type": return Type(a[0], a.Count > 1 ? a[1] : "");
+                case "slide": return Slide(a[0], float.Parse(a[1], Inv));
+                case "key": Input.PressKey(Key(a[0])); Runtime.Frame(); Input.ReleaseKey(Key(a[0])); Runtime.Frame(); return "key " + a[0];
+                case "hold": Input.PressKey(Key(a[0])); Runtime.Frame(); return "holding " + a[0];
+                case "release": Input.ReleaseKey(Key(a[0])); Runtime.Frame(); return "released " + a[0];
+                case "text": return Text(string.Join(" ", a));
+                case "mouse": return Mouse(Button(a[0]), Num(a[1]), Num(a[2]));
+                case "drag": return Drag(Button(a[0]), Num(a[1]), Num(a[2]), Num(a[3]), Num(a[4]));
+                case "scroll": Input.SetScroll(Num(a[0])); Runtime.Frame(); return "scrolled " + a[0];
+                case "show": return a.Count == 0 ? Show(null) : Show(Find(a[0], false) ?? throw new ArgumentException("no object " + a[0]));
+                case "get": return Get(a[0], a[1]);
+                case "set": return SetMember(a[0], a[1], string.Join(" ", a.GetRange(2, a.Count - 2)));
+                default: return "unknown command: " + command;
+            }
+        }
+
+        private static string Frames(int count)
+        {
+            for (int i = 0; i < count; i++) Runtime.Frame();
+            return "ran " + count + " frames, t=" + Time.unscaledTime.ToString("0.00", Inv) + "s, scene " + SceneManager.GetActiveScene().name;
+        }
+
+        #region Input
+
+        private static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+        private static float Num(string s) { return float.Parse(s, Inv); }
+        private static int Button(string s)
+        {
+            switch (s.ToLowerInvariant()) { case "left": return 0; case "right": return 1; case "middle": return 2; default: return int.Parse(s); }
+        }
+
+        /// <summary>The pointer presses and releases a UI object: it becomes the selected object,
+        /// its pointer handlers run, a Button fires onClick.</summary>
+        private string Click(string name)
+        {
+            GameObject go = Find(name, true) ?? Labelled(name) ?? throw new ArgumentException("no active object " + name);
+            EventSystem.pointerOverUI = true;
+            EventSystem.pointerHits.Clear();
+            EventSystem.pointerHits.Add(go);
+            Input.SetMousePosition(new Vector3(go.transform.position.x, go.transform.position.y, 0));
+            EventSystem.current?.SetSelectedGameObject(go);
+            PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+            foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            Input.PressMouse(0);
+            Runtime.Frame();
+            foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            Selectable selectable = go.GetComponent<Selectable>();
+            bool fired = false;
+            if (go.GetComponent<UnityEngine.UI.Button>() is UnityEngine.UI.Button button && button.interactable) { button.onClick.Invoke(); fired = true; }
+            Input.ReleaseMouse(0);
+            Runtime.Frame();
+            EventSystem.pointerOverUI = false;
+            EventSystem.pointerHits.Clear();
+            return "clicked " + name + (fired ? "" : selectable != null && !selectable.interactable ? " (not interactable)" : "");
+        }
+
+        private static string Type(string name, string text)
+        {
+            TMP_InputField field = Find(name, true)?.GetComponent<TMP_InputField>() ?? throw new ArgumentException("no input field " + name);
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+            Runtime.Frame();
+            return "typed \"" + text + "\" into " + name;
+        }
+
+        private static string Slide(string name, float value)
+        {
+            GameObject go = Find(name, true) ?? throw new ArgumentException("no active object " + name);
+            if (go.GetComponent<Slider>() is Slider slider) slider.value = value;
+            else if (go.GetComponent<Scrollbar>() is Scrollbar bar) bar.value = value;
+            else throw new ArgumentException(name + " is not a slider");
+            Runtime.Frame();
+            return "slid " + name + " to " + value.ToString(Inv);
+        }
+
+        /// <summary>Typed characters: the keys go down in one frame with the characters as inputString.</summary>
+        private static string Text(string chars)
+        {
+            List<KeyCode> keys = new List<KeyCode>();
+            foreach (char c in chars)
+                if (c >= 32 && c < 127 && Enum.IsDefined(typeof(KeyCode), (int)char.ToLowerInvariant(c))) keys.Add((KeyCode)char.ToLowerInvariant(c));
+            foreach (KeyCode k in keys) Input.PressKey(k);
+            Input.AddText(chars);
+            Runtime.Frame();
+            foreach (KeyCode k in keys) Input.ReleaseKey(k);
+            Runtime.Frame();
+            return "typed " + chars;
+        }
+
+        /// <summary>A press and release over the world at a screen pixel: nothing of the UI is under it.</summary>
+        private static string Mouse(int button, float x, float y)
+        {
+            EventSystem.current?.SetSelectedGameObject(null);
+            Input.SetMousePosition(new Vector3(x, y, 0));
+            Input.PressMouse(button);
+            Runtime.Frame();
+            Input.ReleaseMouse(button);
+            Runtime.Frame();
+            return "mouse " + button + " at " + x.ToString(Inv) + "," + y.ToString(Inv);
+        }
+
+        private static string Drag(int button, float x1, float y1, float x2, float y2)
+        {
+            EventSystem.current?.SetSelectedGameObject(null);
+            Input.SetMousePosition(new Vector3(x1, y1, 0));
+            Input.PressMouse(button);
+            Runtime.Frame();
+            for (int i = 1; i <= 5; i++)
+            {
+                Input.SetMousePosition(new Vector3(x1 + (x2 - x1) * i / 5f, y1 + (y2 - y1) * i / 5f, 0));
+                Runtime.Frame();
+            }
+            Input.ReleaseMouse(button);
+            Runtime.Frame();
+            return "dragged " + button + " from " + x1.ToString(Inv) + "," + y1.ToString(Inv) + " to " + x2.ToString(Inv) + "," + y2.ToString(Inv);
+        }
+
+        #endregion
+
+        #region Inspector
+
+        /// <summary>The scene object of that name: an active one first, else (for the inspector) any.</summary>
+        internal static GameObject Find(string name, bool activeOnly)
+        {
+            GameObject inactive = null;
+            foreach (GameObject go in Runtime.SceneObjects())
+            {
+                if (go.name != name) continue;
+                if (go.activeInHierarchy) return go;
+                inactive = inactive ?? go;
+            }
+            return activeOnly ? null : inactive;
+        }
+
+        /// <summary>An active button or field whose label reads NAME (copies of one prefab share a name).</summary>
+        private static GameObject Labelled(string name)
+        {
+            foreach (GameObject go in Runtime.SceneObjects())
+                if (go.activeInHierarchy && go.GetComponent<Selectable>() != null && go.GetComponentInChildren<TMP_Text>()?.text == name) return go;
+            return null;
+        }
+
+        private static string Show(GameObject root)
+        {
+            StringBuilder text = new StringBuilder();
+            if (root != null) ShowTree(root, 0, text);
+            else
+                foreach (GameObject go in Runtime.SceneObjects())
+                    if (go.transform.parent == null) ShowTree(go, 0, text);
+            return text.ToString().TrimEnd();
+        }
+
+        private static void ShowTree(GameObject go, int depth, StringBuilder text)
+        {
+            if (!go.activeInHierarchy) return;
+            text.Append(' ', depth * 2).Append(go.name);
+            if (go.layer != 0) text.Append(" layer=").Append(go.layer);
+            if (go.GetComponent<TMP_Text>() is TMP_Text label) text.Append(" text=\"").Append(label.text).Append('"');
+            if (go.GetComponent<TMP_InputField>() is TMP_InputField field) text.Append(" input=\"").Append(field.text).Append('"');
+            if (go.GetComponent<Slider>() is Slider slider) text.Append(" value=").Append(slider.value.ToString(Inv));
+            if (go.GetComponent<Image>() is Image image && image.sprite != null) text.Append(" sprite=").Append(image.sprite.name);
+            text.AppendLine();
+            foreach (Transform child in go.transform) ShowTree(child.gameObject, depth + 1, text);
+        }
+
+        private static string Get(string name, string path)
+        {
+            GameObject go = Find(name, false) ?? throw new ArgumentException("no object " + name);
+            string[] parts = path.Split('.');
+            object value = Component(go, parts[0]);
+            for (int i = 1; i < parts.Length; i++) value = Member(value, parts[i], out _);
+            return name + " " + path + " = " + Format(value);
+        }
+
+        private static string SetMember(string name, string path, string text)
+        {
+            GameObject go = Find(name, false) ?? throw new ArgumentException("no object " + name);
+            string[] parts = path.Split('.');
+            SetPath(Component(go, parts[0]), parts, 1, text);
+            return name + " " + path + " = " + Format(Member(Component(go, parts[0]), parts[1], out _));
+        }
+
+        private static void SetPath(object target, string[] parts, int index, string text)
+        {
+            Member(target, parts[index], out MemberInfo member);
+            Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
+            object value;
+            if (index == parts.Length - 1) value = Parse(text, type);
+            else
+            {
+                value = Member(target, parts[index], out _);
+                SetPath(value, parts, index + 1, text);
+            }
+            if (member is FieldInfo field) field.SetValue(target, value);
+            else ((PropertyInfo)member).SetValue(target, value);
+        }
+
+        private static object Component(GameObject go, string typeName)
+        {
+            if (typeName == "GameObject") return go;
+            foreach (Component c in go.GetComponents<Component>())
+                for (Type t = c.GetType(); t != null; t = t.BaseType)
+                    if (t.Name == typeName) return c;
+            throw new ArgumentException(go.name + " has no " + typeName);
+        }
+
+        private static object Member(object target, string name, out MemberInfo member)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                if (t.GetField(name, all) is FieldInfo f) { member = f; return f.GetValue(target); }
+                if (t.GetProperty(name, all) is PropertyInfo p) { member = p; return p.GetValue(target); }
+            }
+            throw new ArgumentException(target.GetType().Name + " has no member " + name);
+        }
+
+        private static object Parse(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Vector2Int))
+            {
+                float[] n = Array.ConvertAll(text.Split(','), s => float.Parse(s, Inv));
+                if (type == typeof(Vector2Int)) return new Vector2Int((int)n[0], (int)n[1]);
+                if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
+                return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                GameObject go = text == "null" ? null : Find(text, false);
+                return type == typeof(GameObject) ? go : go?.GetComponent(type);
+            }
+            return Convert.ChangeType(text, type, Inv);
+        }
+
+        internal static string Format(object value)
+        {
+            switch (value)
+            {
+                case null: return "null";
+                case UnityEngine.Object o: return o == null ? "null" : o.name;
+                case string s: return s;
+                case float f: return f.ToString(Inv);
+                case double d: return d.ToString(Inv);
+                case IEnumerable list:
+                    List<string> items = new List<string>();
+                    foreach (object item in list) items.Add(Format(item));
+                    return "[" + string.Join(", ", items) + "]";
+                default: return Convert.ToString(value, Inv);
+            }
+        }
+
+        #endregion
+
+        /// <summary>Splits a command line at spaces, keeping "quoted parts" whole.</summary>
+        private static List<string> Split(string line)
+        {
+            List<string> parts = new List<string>();
+            StringBuilder current = null;
+            bool quoted = false;
+            foreach (char c in line.Trim())
+            {
+                if (c == '"') { quoted = !quoted; current = current ?? new StringBuilder(); continue; }
+                if (c == ' ' && !quoted) { if (current != null) parts.Add(current.ToString()); current = null; continue; }
+                (current = current ?? new StringBuilder()).Append(c);
+            }
+            if (current != null) parts.Add(current.ToString());
+            return parts;
+        }
+    }
+}
