@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         internal GameObject owner;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transformComponent; } }
+        public GameObject gameObject { get { Runtime.Check(this); return owner; } }
+        public Transform transform { get { Runtime.Check(this); return owner.transformComponent; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         internal override string GetName() { return owner != null ? owner.name : base.GetName(); }
         internal override void SetName(string value) { if (owner != null) owner.name = value; else base.SetName(value); }

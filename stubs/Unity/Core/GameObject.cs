@@ -33,18 +33,19 @@ namespace UnityEngine
                     if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
-        public Transform transform { get { return transformComponent; } }
+        public Transform transform { get { Runtime.Check(this); return transformComponent; } }
         public GameObject gameObject { get { return this; } }
         public Scene scene { get { return new Scene(isPrefab ? "" : transform.root.gameObject.dontDestroy ? "DontDestroyOnLoad" : Runtime.activeScene); } }
 
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
-            get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return active && (transformComponent.parentTransform == null || transformComponent.parentTransform.owner.activeInHierarchy); }
         }
 
         public void SetActive(bool value)
         {
+            Runtime.Check(this);
             if (active == value) return;
             active = value;
             if (value) Runtime.AwakeTree(this);
@@ -61,6 +62,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
+            if (c is MonoBehaviour) Runtime.SerializedDefaults(c);
             Runtime.Added(c);
             if (c is MonoBehaviour mb && !isPrefab && activeInHierarchy && !Runtime.building) Runtime.AwakeOne(mb);
             return c;

@@ -38,7 +38,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (!IsNull(go)) go.transform.root.gameObject.dontDestroy = true;
+            if (!IsNull(go)) go.transformComponent.root.owner.dontDestroy = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -76,7 +76,18 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)System.Activator.CreateInstance(typeof(T), true);
+            T asset = (T)System.Activator.CreateInstance(typeof(T), true);
+            Runtime.SerializedDefaults(asset);
+            return asset;
         }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Thrown when a script uses an object that has been destroyed.</summary>
+    public class MissingReferenceException : System.Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 }

@@ -27,6 +27,7 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static AsyncOperation pendingSceneOperation;
         internal static bool building;
+        internal static int loads;
         internal static double time, unscaledTime;
 
         internal sealed class PendingInvoke
@@ -57,7 +58,7 @@ namespace UnityEngine
         internal static void MarkPrefab(GameObject go)
         {
             go.isPrefab = true;
-            foreach (Transform child in go.transform.children) MarkPrefab(child.gameObject);
+            foreach (Transform child in go.transformComponent.children) MarkPrefab(child.owner);
         }
 
         /// <summary>Builds a prefab: the objects made by `make` get no Awake and join no scene.</summary>
@@ -106,6 +107,12 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Using a destroyed object throws, as in Unity.</summary>
+        internal static void Check(Object o)
+        {
+            if (o.destroyed) throw new MissingReferenceException("The object of type '" + o.GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
+
         internal static void Report(Exception e)
         {
             string text = e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace;
@@ -126,7 +133,7 @@ namespace UnityEngine
             if (building || go.isPrefab || !go.activeInHierarchy) return;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb) AwakeOne(mb);
-            foreach (Transform child in go.transform.children.ToArray()) AwakeTree(child.gameObject);
+            foreach (Transform child in go.transformComponent.children.ToArray()) AwakeTree(child.owner);
         }
 
         /// <summary>Awake for every scene object built since the last call, in creation order.</summary>
@@ -141,7 +148,7 @@ namespace UnityEngine
 
         internal static void StopCoroutinesIn(GameObject go)
         {
-            coroutines.RemoveAll(c => c.owner.owner == go || c.owner.transform.IsChildOf(go.transform));
+            coroutines.RemoveAll(c => c.owner.owner == go || c.owner.owner.transformComponent.IsChildOf(go.transformComponent));
         }
 
         #endregion
@@ -182,13 +189,17 @@ namespace UnityEngine
         /// <summary>Destroys what was asked during the frame, then loads a pending scene.</summary>
         internal static void EndOfFrame()
         {
-            while (pendingDestroy.Count > 0)
+            do
             {
-                Object[] list = pendingDestroy.ToArray();
-                pendingDestroy.Clear();
-                foreach (Object o in list) DestroyNow(o);
-            }
-            if (pendingScene != null) LoadNow(pendingScene);
+                while (pendingDestroy.Count > 0)
+                {
+                    Object[] list = pendingDestroy.ToArray();
+                    pendingDestroy.Clear();
+                    foreach (Object o in list) DestroyNow(o);
+                }
+                // What a new scene's Awake destroys goes before its first frame.
+                if (pendingScene != null) LoadNow(pendingScene);
+            } while (pendingDestroy.Count > 0 || pendingScene != null);
             behaviours.RemoveAll(b => b.destroyed);
             engineComponents.RemoveAll(c => c.destroyed);
             objects.RemoveAll(o => o.destroyed);
@@ -319,8 +330,8 @@ namespace UnityEngine
             foreach (Component c in go.components) c.destroyed = true;
             coroutines.RemoveAll(x => x.owner.owner == go);
             invokes.RemoveAll(x => x.owner.owner == go);
-            foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject, false);
-            if (detach) go.transform.parentTransform?.children.Remove(go.transform);
+            foreach (Transform child in go.transformComponent.children.ToArray()) DestroyTree(child.owner, false);
+            if (detach) go.transformComponent.parentTransform?.children.Remove(go.transformComponent);
         }
 
         /// <summary>Replaces the scene: every object not kept by DontDestroyOnLoad is destroyed, the
@@ -328,10 +339,11 @@ namespace UnityEngine
         internal static void LoadNow(string scene)
         {
             pendingScene = null;
+            loads++;
             AsyncOperation op = pendingSceneOperation;
             pendingSceneOperation = null;
             foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && !go.isPrefab && go.transform.parent == null && !go.dontDestroy) DestroyTree(go, true);
+                if (!go.destroyed && !go.isPrefab && go.transformComponent.parentTransform == null && !go.dontDestroy) DestroyTree(go, true);
             objects.RemoveAll(o => o.destroyed);
             activeScene = scene;
             if (builders.TryGetValue(scene, out Action build))
@@ -348,7 +360,7 @@ namespace UnityEngine
         /// <summary>Destroys every object, kept ones and prefabs too, and resets time (for tests).</summary>
         internal static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyTree(go, true);
+            foreach (GameObject go in objects.ToArray()) if (go.transformComponent.parentTransform == null) DestroyTree(go, true);
             objects.Clear(); behaviours.Clear(); engineComponents.Clear();
             coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); errors.Clear();
             pendingScene = null; pendingSceneOperation = null; activeScene = "";
@@ -425,6 +437,27 @@ namespace UnityEngine
                     if (!f.IsInitOnly) list.Add(f);
             }
             return fieldCache[type] = list.ToArray();
+        }
+
+        /// <summary>Gives null serialized fields the values Unity's serializer gives a new script or
+        /// asset: empty strings, arrays and lists, and new instances of serializable classes.</summary>
+        internal static void SerializedDefaults(object target, int depth = 0)
+        {
+            foreach (FieldInfo f in FieldsOf(target.GetType()))
+            {
+                if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(target) != null) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (depth < 7 && t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t)
+                         && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    SerializedDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
         }
 
         private static void CopyFields(object from, object to, Dictionary<object, object> map)

@@ -2,7 +2,9 @@
 // FMODUnity): event instances made from a path, start/stop/release, playback state, 3-D
 // attributes, VCA volumes. Nothing is played: each start prints `sound: start <path>` and each stop
 // of a playing instance `sound: stop <path>` on standard output. Any path is accepted; there are no
-// banks, parameters, buses, callbacks or fades (a stop is immediate whatever its mode).
+// banks, parameters, buses, callbacks or fades (a stop is immediate whatever its mode). Having no
+// banks, it gives every event a length: one second of unscaled time, after which the instance is
+// stopped, unless its path names a loop or an ambiance, which play until stopped.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,6 +41,15 @@ namespace FMOD.Studio
         internal PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
         internal ATTRIBUTES_3D attributes;
         internal bool released;
+        internal float startTime;
+
+        /// <summary>A one-shot event ends on its own after a second; loops and ambiances go on.</summary>
+        internal PLAYBACK_STATE Current()
+        {
+            if (state == PLAYBACK_STATE.PLAYING && !path.Contains("Loop") && !path.Contains("Ambiance") && Time.unscaledTime - startTime >= 1f)
+                state = PLAYBACK_STATE.STOPPED;
+            return state;
+        }
     }
 
     public struct EventInstance
@@ -55,6 +66,7 @@ namespace FMOD.Studio
         {
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
             handle.state = PLAYBACK_STATE.PLAYING;
+            handle.startTime = Time.unscaledTime;
             Console.WriteLine("sound: start " + handle.path);
             return RESULT.OK;
         }
@@ -62,7 +74,7 @@ namespace FMOD.Studio
         public RESULT stop(STOP_MODE mode)
         {
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-            bool wasPlaying = handle.state != PLAYBACK_STATE.STOPPED;
+            bool wasPlaying = handle.Current() != PLAYBACK_STATE.STOPPED;
             handle.state = PLAYBACK_STATE.STOPPED;
             if (wasPlaying) Console.WriteLine("sound: stop " + handle.path);
             return RESULT.OK;
@@ -78,7 +90,7 @@ namespace FMOD.Studio
 
         public RESULT getPlaybackState(out PLAYBACK_STATE state)
         {
-            state = isValid() ? handle.state : PLAYBACK_STATE.STOPPED;
+            state = isValid() ? handle.Current() : PLAYBACK_STATE.STOPPED;
             return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
