@@ -185,7 +185,7 @@ public class Grid : MonoBehaviour
                         if (CanBeAdjRess(pos.x, pos.y))
                         {
                             grid[pos.x, pos.y].bonusRessources = j / 2f;
-                            grid[pos.x, pos.y].cellType = resType == CellType.Scrap ? CellType.ScrapCorona : CellType.CrystalineCorona;
+                            grid[pos.x, pos.y].cellType = resType == CellType.Scrap ? CellType.AdjScrap : CellType.AdjCrystaline;
                         }
                         
                     }
@@ -219,13 +219,13 @@ public class Grid : MonoBehaviour
                                 pos.y = y - j;
                                 break;
                         }
-                        // Only cells still of type Null can take a bonus, so a cell already given
-                        // a type (deposit, stone, path, limit or an earlier bonus zone) is never
+                        // Only cells still of type Stone can take a bonus, so a cell already given
+                        // another type (deposit, path, limit or an earlier bonus zone) is never
                         // overwritten.
                         if (CanBeAdjRess(pos.x, pos.y))
                         {
                             grid[pos.x, pos.y].bonusRessources = j / 2f;
-                            grid[pos.x, pos.y].cellType = resType == CellType.Scrap ? CellType.ScrapCorona : CellType.CrystalineCorona;
+                            grid[pos.x, pos.y].cellType = resType == CellType.Scrap ? CellType.AdjScrap : CellType.AdjCrystaline;
                         }
                     }
                 }
@@ -363,13 +363,13 @@ public class Grid : MonoBehaviour
     }
 
     /// <summary>
-    /// True only for an in-bounds cell whose type is still Null.
+    /// True only for an in-bounds cell whose type is still Stone.
     /// </summary>
     bool CanBeAdjRess(int _posX, int _posY)
     {
         if (_posX >= 0 && _posX < gridSize.x && _posY >= 0 && _posY < gridSize.y)
         {
-            if (grid[_posX, _posY].cellType == CellType.Null)
+            if (grid[_posX, _posY].cellType == CellType.Stone)
             {
                 return true;
             }

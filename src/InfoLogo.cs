@@ -196,7 +196,7 @@ public class InfoLogo : MonoBehaviour
         {
             for(int i = 0; i < actionRoomTex.Length; i+=2)
             {
-                if(room.GetExtract() == GatherRoom.ExtractTypes.ORE)
+                if(room.GetExtract() == Mineral.Scrap)
                 {
                     actionRoomTex[i].SetActive(true);
                     actionRoomTex[i + 1].SetActive(false);

@@ -172,7 +172,7 @@ public abstract class UnitAI : EntityAI, Interfaces.IMovable
         }
     }
 
-    public override void Hurt(float _damage, Interfaces.IDamageable _attacker, bool _stun, float _stunDuration)
+    public override void Hurt(float _damage, Interfaces.IDamageable _attacker = null, bool _stun = false, float _stunDuration = 0)
     {
         if (_stun)
         {
