@@ -40,7 +40,14 @@ namespace Host
         {
             List<string> args = Split(line);
             if (args.Count == 0) return "";
-            return Capture(() => Run(args[0], args.GetRange(1, args.Count - 1)));
+            return Capture(() =>
+            {
+                int loads = Runtime.loads;
+                string result = Run(args[0], args.GetRange(1, args.Count - 1));
+                // A scene loaded by the command gets its first frame, as the player would see it.
+                if (Runtime.loads != loads) Runtime.Frame();
+                return result;
+            });
         }
 
         /// <summary>Runs a command with the game's own output (logs, sounds) and new errors gathered.</summary>
@@ -78,6 +85,7 @@ namespace Host
                 case "scroll": Input.SetScroll(Num(a[0])); Runtime.Frame(); return "scrolled " + a[0];
                 case "show": return a.Count == 0 ? Show(null) : Show(Find(a[0], false) ?? throw new ArgumentException("no object " + a[0]));
                 case "get": return Get(a[0], a[1]);
+                case "map": return Map();
                 case "set": return SetMember(a[0], a[1], string.Join(" ", a.GetRange(2, a.Count - 2)));
                 default: return "unknown command: " + command;
             }
@@ -127,6 +135,7 @@ namespace Host
         private static string Type(string name, string text)
         {
             TMP_InputField field = Find(name, true)?.GetComponent<TMP_InputField>() ?? throw new ArgumentException("no input field " + name);
+            EventSystem.current?.SetSelectedGameObject(field.gameObject);
             field.text = text;
             field.onEndEdit.Invoke(text);
             Runtime.Frame();
@@ -136,6 +145,7 @@ namespace Host
         private static string Slide(string name, float value)
         {
             GameObject go = Find(name, true) ?? throw new ArgumentException("no active object " + name);
+            EventSystem.current?.SetSelectedGameObject(go);
             if (go.GetComponent<Slider>() is Slider slider) slider.value = value;
             else if (go.GetComponent<Scrollbar>() is Scrollbar bar) bar.value = value;
             else throw new ArgumentException(name + " is not a slider");
@@ -187,11 +197,49 @@ namespace Host
 
         #endregion
 
+        /// <summary>The map from above, north up, one character per cell: its type, upper case when
+        /// the room is powered or the wild cell revealed (the README has the legend).</summary>
+        private static string Map()
+        {
+            global::Grid grid = global::Grid.Instance ?? throw new ArgumentException("no map in this scene");
+            const string wild = "osczx", rooms = "HBPEGRMFUQW";
+            Dictionary<Vector2Int, bool> revealed = new Dictionary<Vector2Int, bool>();
+            foreach (Transform cell in grid.transform)
+                if (cell.GetComponent<Block>() != null)
+                    revealed[new Vector2Int(Mathf.RoundToInt(cell.position.x / grid.GetGridScale()), Mathf.RoundToInt(cell.position.z / grid.GetGridScale()))] =
+                        cell.GetChild(0).gameObject.layer == LayerMask.NameToLayer("Wilderness");
+            StringBuilder text = new StringBuilder();
+            for (int y = grid.GetGridSize().y - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < grid.GetGridSize().x; x++)
+                {
+                    CellType type = grid.GetCellType(x, y);
+                    // A cell a room covers shows that room.
+                    if (type >= CellType.UnRefPortal) type = grid.GetCellType(grid.GetRoomPosPath(x, y).x, grid.GetRoomPosPath(x, y).y);
+                    char c;
+                    if (type == CellType.Limit) c = '#';
+                    else if (type < CellType.Limit) c = wild[(int)type];
+                    else c = rooms[type - CellType.Path];
+                    bool on = type < CellType.Limit ? revealed.TryGetValue(new Vector2Int(x, y), out bool shown) && shown : grid.GetConnectedRoom(x, y);
+                    text.Append(on ? char.ToUpperInvariant(c) : char.ToLowerInvariant(c));
+                }
+                text.AppendLine();
+            }
+            return text.ToString().TrimEnd();
+        }
+
         #region Inspector
 
         /// <summary>The scene object of that name: an active one first, else (for the inspector) any.</summary>
         internal static GameObject Find(string name, bool activeOnly)
         {
+            int slash = name.IndexOf('/');
+            if (slash > 0)
+            {
+                GameObject parent = Find(name.Substring(0, slash), activeOnly);
+                GameObject child = parent?.transform.Find(name.Substring(slash + 1))?.gameObject;
+                return child != null && (child.activeInHierarchy || !activeOnly) ? child : null;
+            }
             GameObject inactive = null;
             foreach (GameObject go in Runtime.SceneObjects())
             {
@@ -225,10 +273,16 @@ namespace Host
             if (!go.activeInHierarchy) return;
             text.Append(' ', depth * 2).Append(go.name);
             if (go.layer != 0) text.Append(" layer=").Append(go.layer);
-            if (go.GetComponent<TMP_Text>() is TMP_Text label) text.Append(" text=\"").Append(label.text).Append('"');
+            if (go.GetComponent<TMP_Text>() is TMP_Text label)
+            {
+                text.Append(" text=\"").Append(label.text).Append('"');
+                if (label.color != Color.white) text.Append(" color=").Append(label.color == Color.red ? "red" : label.color.ToString());
+            }
             if (go.GetComponent<TMP_InputField>() is TMP_InputField field) text.Append(" input=\"").Append(field.text).Append('"');
             if (go.GetComponent<Slider>() is Slider slider) text.Append(" value=").Append(slider.value.ToString(Inv));
             if (go.GetComponent<Image>() is Image image && image.sprite != null) text.Append(" sprite=").Append(image.sprite.name);
+            if (go.GetComponent<Animator>() is Animator animator) text.Append(" animator[").Append(string.Join(" ", animator.DescribeParameters())).Append(']');
+            if (go.GetComponent<ParticleSystem>() is ParticleSystem particles && particles.isPlaying) text.Append(" playing");
             text.AppendLine();
             foreach (Transform child in go.transform) ShowTree(child.gameObject, depth + 1, text);
         }

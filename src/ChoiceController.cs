@@ -131,6 +131,8 @@ public class ChoiceController : MonoBehaviour
     public void ChangeScene()
     {
         SoundsManager.Play(SoundsName.ButtonOnClick_UI);
+        // The new game is named after the moment it starts; its autosaves use that name.
+        GameManager.Instance.SaveName = System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
         // Scene loading is delegated to LoadingGame, so this works only where that singleton
         // exists.
         LoadingGame.Instance.LoadScene();

@@ -110,9 +110,9 @@ public class GameManager : MonoBehaviour
 
         factionStats.PopBonus = 1;
 
-        // The click effect is created under this persistent object's lifetime, so it is not
-        // re-created per scene.
-        buttonClick = Instantiate(RefbuttonClick);
+        // The click effect is created under this persistent object, so it lives as long as it
+        // does and is not re-created per scene.
+        buttonClick = Instantiate(RefbuttonClick, transform);
 
         isInSandboxMode = false;
         saveNames = new List<string>();

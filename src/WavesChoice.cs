@@ -50,9 +50,9 @@ public class WavesChoice : MonoBehaviour
     void Update()
     {
         GameObject SelectedWave = eventSystem.currentSelectedGameObject;
-        // The listener is attached on the mouse-down that selects a button, so the following click
-        // fires it; waveOpened stops this once a load has started.
-        if (Input.GetMouseButtonDown(0) && SelectedWave != null && waveOpened && SelectedWave.GetComponent<Button>() != null)
+        // The listener is attached on the mouse-down that selects one of the wave buttons, so the
+        // following click fires it; waveOpened stops this once a load has started.
+        if (Input.GetMouseButtonDown(0) && SelectedWave != null && waveOpened && Waves.Contains(SelectedWave.GetComponent<Button>()))
         {
             string fileName = SelectedWave.GetComponentInChildren<TextMeshProUGUI>().text + ".txt";
             // Each further press on the same button adds another listener.

@@ -25,7 +25,10 @@ namespace Host
             layers[20] = "Walls";
             layers[28] = "None";
 
+            Runtime.builders["Main Menu"] = MainMenu;
+            Runtime.builders["MenuSave"] = MenuSave;
             Runtime.builders["FactionChoice"] = FactionChoice;
+            Runtime.builders["Game"] = Game;
         }
     }
 }
