@@ -94,9 +94,11 @@ public class ChangeKeybind : MonoBehaviour
                     {
                         // Reverse of the display mapping in Start: the typed AZERTY letter is
                         // stored as its QWERTY KeyCode, e.g. typing "A" stores KeyCode.Q.
-                        if (input == "M")
+                        // A typed ";" is that same key, labelled "M" as Start shows it.
+                        if (input == "M" || input == ";")
                         {
                             newKey = KeyCode.Semicolon;
+                            input = "M";
                         }
                         else if (input == "A")
                         {

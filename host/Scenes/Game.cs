@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -31,7 +32,7 @@ namespace Host
             cam.AddComponent<Camera>().orthographicSize = 200;
             Make.Obj("MiniMapCam").AddComponent<Camera>();
             Make.Ui("CameraViewPort", null);
-            Events();
+            EventSystem events = Events();
             GameObject hud = UiCanvas();
             GameObject selectionCanvas = UiCanvas("CanvasSelection");
 
@@ -41,6 +42,7 @@ namespace Host
             Units(cam.GetComponent<Camera>(), selectionCanvas.GetComponent<Canvas>(), loading);
             SkillTreeManager();
             FactionHud(hud);
+            PauseMenu(hud, events);
         }
 
         #region Game state
@@ -598,6 +600,31 @@ namespace Host
                 flag[i].SetActive(false);
             }
             Make.Add<FlagLogo>(flags, ("factionFlag", flag));
+        }
+
+        #endregion
+
+        #region Pause menu
+
+        /// <summary>The pause menu Escape opens over the game: Resume, and the settings pages.</summary>
+        private static void PauseMenu(GameObject hud, EventSystem events)
+        {
+            GameObject canvas = UiCanvas("PauseCanvas");
+            PauseController pause = canvas.AddComponent<PauseController>();
+            GameObject menu = Make.Ui("GlobalPauseMenu", canvas.transform);
+            GameObject page = Make.Ui("PausePage", menu.transform);
+            Button resume = Make.Button("Resume", page.transform, pause.Resume, "Resume");
+            Make.Button("Settings", page.transform, pause.Settings, "Settings");
+            GameObject settings = SettingsMenu(menu.transform, events);
+            Make.Button("ReturnToPause", settings.transform, pause.Return, "Return");
+            Make.Set(pause, "InGameUI", hud);
+            Make.Set(pause, "GlobalPauseMenu", menu);
+            Make.Set(pause, "ResumeButton", resume.gameObject);
+            Make.Set(pause, "PauseMenu", page);
+            Make.Set(pause, "SettingsMenu", settings);
+            Make.Set(pause, "myEventSystem", events);
+            settings.SetActive(false);
+            menu.SetActive(false);
         }
 
         #endregion

@@ -28,6 +28,7 @@ namespace Host
             Runtime.builders["Main Menu"] = MainMenu;
             Runtime.builders["MenuSave"] = MenuSave;
             Runtime.builders["FactionChoice"] = FactionChoice;
+            Runtime.builders["Settings"] = Settings;
             Runtime.builders["Game"] = Game;
         }
     }
