@@ -155,5 +155,27 @@ namespace Host
             back.gameObject.SetActive(false);
             Make.Add<LoadingGame>(Make.Obj("LoadingGame"), ("sceneName", "Game"));
         }
+
+        /// <summary>"EndGame": the victory or defeat title, bars and faction logo; Escape goes back to
+        /// the Main Menu, Restart reloads the last save. Started here directly, it ends a HERA game.</summary>
+        private static void EndGame()
+        {
+            GameState();
+            MainCamera();
+            Events();
+            GameObject canvas = UiCanvas();
+            Make.Add<EndGameTextEditor>(canvas, ("title", Make.Text("TitleText", canvas.transform)));
+            GameObject Art(string name, string sprite)
+            {
+                GameObject go = Make.Ui(name, canvas.transform);
+                go.AddComponent<Image>().sprite = Make.Sprite(sprite);
+                return go;
+            }
+            Make.Add<Quit>(canvas, ("Title", Art("Title", "VictoryTitle")), ("Logo", Art("Logo", "OrionLogo")),
+                ("BarUp", Art("BarUp", "BlueBar")), ("BarDown", Art("BarDown", "BlueBar")), ("Defeat", Make.Sprite("DefeatTitle")),
+                ("Mars", Make.Sprite("MarsLogo")), ("Hera", Make.Sprite("HeraLogo")), ("Ceres", Make.Sprite("CeresLogo")), ("RedBar", Make.Sprite("RedBar")));
+            Restart restart = canvas.AddComponent<Restart>();
+            Make.Button("Restart", canvas.transform, restart.ReturnGame, "Restart");
+        }
     }
 }

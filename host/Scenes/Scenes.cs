@@ -30,6 +30,7 @@ namespace Host
             Runtime.builders["FactionChoice"] = FactionChoice;
             Runtime.builders["Settings"] = Settings;
             Runtime.builders["Game"] = Game;
+            Runtime.builders["EndGame"] = EndGame;
         }
     }
 }

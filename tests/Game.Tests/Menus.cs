@@ -23,15 +23,37 @@ namespace Game.Tests
             shell.Execute("click Return");
             Assert.Contains("Click=False Return=True", Animator(shell, "Menu"));
 
-            shell.Execute("click Campaign");
-            SceneManager.LoadScene("Main Menu");
+            // Back to the Main Menu from the end screen, as a finished game comes back.
+            SceneManager.LoadScene("EndGame");
             shell.Execute("frames 2");
+            shell.Execute("key Escape");
+            Assert.Equal("Main Menu", shell.Execute("scene").Trim());
             string output = shell.Execute("mouse 0 1060 540");
 
             Assert.DoesNotContain("error", output);
             Transform effect = GameManager.Instance.transform.GetChild(0);
             Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
             Assert.Equal(Camera.main.ScreenToWorldPoint(new Vector3(1060, 540, 99)), effect.position);
+        }
+
+        [Fact]
+        public void EndScreenShowsTheResultAndEscapeResetsTheGameForTheMainMenu()
+        {
+            Shell shell = new Shell();
+            shell.Start("EndGame");
+            string screen = shell.Execute("show Canvas");
+            Assert.Contains("text=\"Defeat\"", screen);
+            Assert.Contains("BarUp sprite=RedBar", screen);
+            Assert.Contains("Logo sprite=HeraLogo", screen);
+
+            EndGameState.Instance.State = true;
+            SceneManager.LoadScene("EndGame");
+            shell.Execute("frames 1");
+            Assert.Contains("text=\"Victory\"", shell.Execute("show Canvas"));
+            shell.Execute("key Escape");
+            Assert.Equal("Main Menu", shell.Execute("scene").Trim());
+            Assert.Equal(Factions.NONE, GameManager.Instance.Faction);
+            Assert.False(GameManager.Instance.LoadingScreenFinished);
         }
 
         [Fact]
