@@ -100,8 +100,9 @@ namespace Game.Tests
         /// <summary>A game of that faction saved as the portal autosaves it after a cleared wave.</summary>
         private static void SaveGame(string name, Factions faction, int wave)
         {
-            new Shell().Start("Game");
-            new Shell().Execute("frames 100");
+            Shell shell = new Shell();
+            shell.Start("Game");
+            shell.Execute("frames 100");
             GameManager.Instance.Faction = faction;
             Grid.Instance.SaveGrid();
             SaveRoomManager.Instance.SaveFromFile();
