@@ -197,7 +197,9 @@ namespace Host
             spawn.transform.localPosition = new Vector3(0, 0, CellScale);
             GameObject alert = Make.Obj("Alerte", go.transform);
             alert.SetActive(false);
-            Enter_Door door = Make.Add<Enter_Door>(go, ("enterDoor", gate.AddComponent<Animator>()), ("spawn", spawn.transform), ("alerte", alert),
+            GameObject[] units = UnitPrefabs();
+            Enter_Door door = Make.Add<Enter_Door>(go, ("prefab", new[] { units[4], units[5], units[6] }), ("enterDoor", gate.AddComponent<Animator>()),
+                ("spawn", spawn.transform), ("alerte", alert),
                 ("life", 1000f), ("repairTime", 10f));
             RoomColliders(go, door, 3);
             Door(go, new Vector3(0, 0, -CellScale), Direction.South, true);
@@ -470,17 +472,28 @@ namespace Host
         private static void Units(Camera cam, Canvas canvas, GameObject loading)
         {
             GameObject go = Make.Obj("UnitSelection");
+            GameObject[] prefabs = UnitPrefabs();
+            int flocks = 0;
             Flock Flock(string name, string agent, bool ally)
             {
                 return Make.Add<Flock>(Make.Obj(name, go.transform), ("AgentName", agent), ("DriveFactor", 10f), ("MaxSpeed", 5f),
-                    ("NeighborRadius", 1.5f), ("IsAllyFlock", ally));
+                    ("NeighborRadius", 1.5f), ("IsAllyFlock", ally), ("Behavior", FlockBehavior()), ("AgentGo", prefabs[flocks++]));
             }
-            Make.Add<UnitSelection>(go, ("UnitAllyLayer", (LayerMask)(1 << LayerMask.NameToLayer("Units"))), ("Cam", cam), ("canvas", canvas),
+            UnitSelection selection = Make.Add<UnitSelection>(go, ("UnitAllyLayer", (LayerMask)(1 << LayerMask.NameToLayer("Units"))), ("Cam", cam), ("canvas", canvas),
                 ("chargingPanel", loading),
                 ("SoldierFlock", Flock("SoldierFlock", "Soldier", true)), ("HealerFlock", Flock("HealerFlock", "Healer", true)),
                 ("MechaFlock", Flock("MechaFlock", "Mecha", true)), ("WorkerFlock", Flock("WorkerFlock", "Worker", true)),
                 ("AlienFlock", Flock("AlienFlock", "Alien", false)), ("EnemyHealerFlock", Flock("EnemyHealerFlock", "EnemyHealer", false)),
                 ("EnemyMechaFlock", Flock("EnemyMechaFlock", "EnemyMecha", false)));
+
+            // The delete commands of the unit panel.
+            GameObject commands = Make.Ui("UnitCommands", canvas.transform);
+            Make.Button("DeleteUnits", commands.transform, selection.DeleteUnit, "Delete units");
+            Make.Button("DeleteEnemies", commands.transform, selection.DeleteEnemyAi, "Delete enemies");
+            Make.Button("DeleteAttackers", commands.transform, selection.DeleteEnemyAiAttackOnServ, "Delete attackers");
+            Make.Button("DeleteAliens", commands.transform, selection.DeleteEnemySoldier, "Delete aliens");
+            Make.Button("DeleteEnemyHealers", commands.transform, selection.DeleteEnemyHealer, "Delete healers");
+            Make.Button("DeleteEnemyMechas", commands.transform, selection.DeleteEnemyMecha, "Delete mechas");
 
             // The shots' pools, by shooter: soldiers, aliens, ally and enemy healers, ally and enemy
             // mechas, miniguns, flamethrowers.

@@ -1,8 +1,8 @@
 // Stand-in for Unity's Animator: bool and trigger parameters, speed, StringToHash. There are no
 // controllers, states or clips; the host registers the clips' animation events instead
 // (AddClipEvent): when a bool goes true, or a trigger is set, the event's method is called on the
-// animator's object after its delay in scaled time × speed, again every delay while a bool stays
-// true. A trigger is consumed at the animator's next update. Nothing moves; no floats or integers.
+// animator's object after its delay in scaled time × speed, again every clip length (the delay
+// unless given) while a bool stays true. A trigger is consumed at the animator's next update. Nothing moves; no floats or integers.
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +15,7 @@ namespace UnityEngine
         {
             public int parameter;
             public float delay;
+            public float length;
             public string method;
         }
 
@@ -70,10 +71,11 @@ namespace UnityEngine
         #region Host
 
         /// <summary>A clip event: after `delay` seconds of the animation that bool or trigger
-        /// `parameter` starts, `method` is called on the animator's object.</summary>
-        internal void AddClipEvent(string parameter, float delay, string method)
+        /// `parameter` starts, `method` is called on the animator's object; a looping clip of
+        /// `length` seconds calls it again each loop.</summary>
+        internal void AddClipEvent(string parameter, float delay, string method, float length = 0f)
         {
-            clipEvents.Add(new ClipEvent { parameter = StringToHash(parameter), delay = delay, method = method });
+            clipEvents.Add(new ClipEvent { parameter = StringToHash(parameter), delay = delay, length = length > 0f ? length : delay, method = method });
         }
 
         /// <summary>The parameters set so far, as "Name=True" (a trigger shows while not consumed).</summary>
@@ -98,7 +100,7 @@ namespace UnityEngine
                 if (!pending.Contains(p)) continue;
                 p.remaining -= step;
                 if (p.remaining > 1e-5f) continue;
-                if (GetBool(p.clipEvent.parameter)) p.remaining += Mathf.Max(p.clipEvent.delay, 0f);
+                if (GetBool(p.clipEvent.parameter)) p.remaining += Mathf.Max(p.clipEvent.length, 0f);
                 else pending.Remove(p);
                 Fire(p.clipEvent.method);
                 if (destroyed) return;
