@@ -340,9 +340,9 @@ public abstract class UnitAI : EntityAI, Interfaces.IMovable
             SetAnimationBoolValue(AttackAnim, false);
             flockAgent.SetDestination(((MonoBehaviour)target).transform.position, false);
             yield return new WaitForSeconds(UpdateTargetPosition);
-            // Flipping to None or AttackServer forces a state change, so the attack routine runs
-            // again after the wait with the target's new position.
-            if (CurrentState != State.Dead && CurrentState != State.Stun) StateMachine = CurrentState == State.Attack ? State.None : State.AttackServer;
+            // Setting the attack state again runs the attack routine again after the wait with the
+            // target's new position.
+            if (CurrentState != State.Dead && CurrentState != State.Stun) StateMachine = CurrentState == State.Attack ? State.Attack : State.AttackServer;
         }
     }
 
