@@ -1,0 +1,132 @@
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The waves out of the portal (J10) and the enemies' assault (J11), in the Game scene.</summary>
+    public class Waves
+    {
+        /// <summary>The Game scene streamed in with these waves.</summary>
+        private static Shell LoadedGame(WaveDatabase waves)
+        {
+            Shell shell = new Shell();
+            shell.Start("Game");
+            // Set after the scene's GameManager loaded the official waves, before the portal starts.
+            WaveManager.Data = waves;
+            shell.Execute("frames 100");
+            Assert.False(Grid.Instance.canLoad);
+            return shell;
+        }
+
+        /// <summary>One wave far away: the game goes on without enemies.</summary>
+        private static WaveDatabase Calm()
+        {
+            WaveDatabase waves = new WaveDatabase();
+            waves.Waves.Add(new Wave { Timer = 600, Splits = { Split(1, Enemies.SOLDIER) } });
+            return waves;
+        }
+
+        private static WaveStep Split(float timer, params Enemies[] enemies)
+        {
+            WaveStep step = new WaveStep { Timer = timer };
+            foreach (Enemies enemy in enemies) step.Enemies.Add(new WaveEnemy { Timer = 0.2f, Name = enemy });
+            return step;
+        }
+
+        /// <summary>A unit of the flock's own prefab, placed at a cell.</summary>
+        private static T Spawn<T>(Flock flock, float x, float y) where T : Component
+        {
+            GameObject prefab = (GameObject)typeof(Flock).GetField("AgentGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flock);
+            float scale = Grid.Instance.GetGridScale();
+            return flock.InstantiateFlockAgent(prefab, new Vector3(x * scale, 0, y * scale)).GetComponent<T>();
+        }
+
+        private static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text; }
+
+        [Fact]
+        public void AWaveCountsDownOpensTheDoorSpawnsEachSplitIntoItsFlockAndTheNextWaitsForTheFieldToClear()
+        {
+            WaveDatabase waves = new WaveDatabase();
+            waves.Waves.Add(new Wave { Timer = 10, Splits = { Split(0.5f, Enemies.SOLDIER, Enemies.HEALER), Split(1, Enemies.MECHA) } });
+            waves.Waves.Add(new Wave { Timer = 30, Splits = { Split(0.5f, Enemies.SOLDIER) } });
+            Shell shell = LoadedGame(waves);
+            UnitSelection units = UnitSelection.Instance;
+            Animator door = Object.FindObjectOfType<Enter_Door>().transform.Find("PortalGate").GetComponent<Animator>();
+            Assert.Equal("1 / 2", Text("WaveCount"));
+            Assert.False(door.GetBool("Open"));
+
+            shell.Execute("wait 4");
+            Assert.True(door.GetBool("Open"));
+            Assert.Empty(units.UnitEnemyList);
+
+            shell.Execute("wait 9");
+            Assert.Single(units.AlienFlock.agents);
+            Assert.Single(units.EnemyHealerFlock.agents);
+            Assert.Single(units.EnemyMechaFlock.agents);
+            Assert.Equal(3, GameController.Instance.CurrentEnemyCount);
+            Assert.True(GameController.Instance.InWave);
+
+            // The field must clear before the next wave's countdown.
+            shell.Execute("wait 1");
+            Assert.Equal("1 / 2", Text("WaveCount"));
+            shell.Execute("click DeleteEnemies");
+            Assert.Equal(0, GameController.Instance.CurrentEnemyCount);
+            Assert.Equal("2 / 2", Text("WaveCount"));
+            Assert.Equal("0:30", Text("WaveTimer"));
+            Map.ClearSaves();
+        }
+
+        [Fact]
+        public void EnemiesGoForTheBaseAndShootItHealersHealTheWoundedAndTheDeadLeaveEveryCount()
+        {
+            Shell shell = LoadedGame(Calm());
+            UnitSelection units = UnitSelection.Instance;
+            Vector3 start = Grid.Instance.GetStartPos();
+            StructLife life = (StructLife)typeof(Structure).GetField("structLife", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnitManager.nexus);
+            float full = life.GetLife();
+
+            SoldierAI alien = Spawn<SoldierAI>(units.AlienFlock, start.x, start.z + 5);
+            Spawn<HealerAI>(units.EnemyHealerFlock, start.x + 1, start.z + 5);
+            GameController.Instance.CurrentEnemyCount = 2;
+            shell.Execute("wait 10");
+            Assert.True(life.GetLife() < full);
+            Assert.Equal(EntityAI.State.AttackServer, alien.StateMachine);
+
+            alien.Hurt(60);
+            shell.Execute("wait 4");
+            Assert.InRange(alien.Health, 41, 100);
+
+            alien.Hurt(1000);
+            Assert.True(alien.IsDead);
+            Assert.DoesNotContain(units.UnitEnemyList, t => t == alien.transform);
+            Assert.DoesNotContain(alien.GetComponent<FlockAgent>(), units.AlienFlock.agents);
+            Assert.Equal(1, GameController.Instance.CurrentEnemyCount);
+            shell.Execute("wait 2.1");
+            Assert.True(alien == null);
+        }
+
+        [Fact]
+        public void AnEnemyGoesForTheNearestUnitInSightNotOneBehindAWall()
+        {
+            Shell shell = LoadedGame(Calm());
+            UnitSelection units = UnitSelection.Instance;
+            SoldierAI alien = Spawn<SoldierAI>(units.AlienFlock, 3, 15);
+            alien.StopUnit();
+            SoldierAI hidden = Spawn<SoldierAI>(units.SoldierFlock, 3, 16.2f);
+            SoldierAI seen = Spawn<SoldierAI>(units.SoldierFlock, 4.5f, 15);
+            SoldierAI farther = Spawn<SoldierAI>(units.SoldierFlock, 3, 13);
+            foreach (SoldierAI ally in new[] { hidden, seen, farther }) ally.StopUnit();
+            GameObject wall = new GameObject("Wall");
+            wall.layer = LayerMask.NameToLayer("Walls");
+            wall.transform.position = new Vector3(30, 1, 156);
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+
+            alien.ResumeUnit();
+            shell.Execute("wait 0.6");
+            Assert.Equal(EntityAI.State.Attack, alien.StateMachine);
+            Assert.Equal(seen.transform.position, alien.GetComponent<FlockAgent>().Destination);
+        }
+    }
+}
