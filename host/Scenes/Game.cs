@@ -72,7 +72,7 @@ namespace Host
         {
             GameObject go = Make.Obj("GameController");
             Make.Add<GameController>(go, ("rooms", roomAssets));
-            go.AddComponent<SelectManager>();
+            SelectionPanel(hud, go.AddComponent<SelectManager>());
             go.AddComponent<UnitStorage>();
             GameObject waveIcon = Make.Ui("WaveIcon", hud.transform);
             waveIcon.SetActive(false);

@@ -1,7 +1,8 @@
 // The engine loop of the Unity stand-in, driven by the host: the live objects in creation order,
 // the messages sent by name (Awake, Start, FixedUpdate, Update, OnDestroy), Invoke, coroutines,
 // Destroy at the end of the frame, scene loads through host-registered builders, and Instantiate's
-// deep copy. A script's exception is printed and kept in `errors`, and the frame goes on, as in Unity.
+// deep copy (wired calls, lambdas too, follow the copy). A script's exception is printed and kept
+// in `errors`, and the frame goes on, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -484,7 +485,7 @@ namespace UnityEngine
                 Delegate result = null;
                 foreach (Delegate part in d.GetInvocationList())
                 {
-                    object target = part.Target != null && map.TryGetValue(part.Target, out object t) ? t : part.Target;
+                    object target = part.Target != null && map.TryGetValue(part.Target, out object t) ? t : CopyClosure(part.Target, map);
                     result = Delegate.Combine(result, target == part.Target ? part : Delegate.CreateDelegate(type, target, part.Method));
                 }
                 return result;
@@ -527,6 +528,21 @@ namespace UnityEngine
                 return copy;
             }
             return Skip;
+        }
+
+        /// <summary>A lambda's captured values (a wired call's target and argument), copied with
+        /// the rest: a captured object of the copied hierarchy becomes its copy.</summary>
+        private static object CopyClosure(object target, Dictionary<object, object> map)
+        {
+            if (target == null || !target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false)) return target;
+            object copy = RuntimeHelpers.GetUninitializedObject(target.GetType());
+            map[target] = copy;
+            foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                object v = CopyValue(f.GetValue(target), map);
+                f.SetValue(copy, v == Skip ? f.GetValue(target) : v);
+            }
+            return copy;
         }
 
         #endregion

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime
 // listeners. The listeners live in a serializable list, so Instantiate copies them and re-targets
-// those pointing into the copied hierarchy (a prefab's wired buttons keep working in its copies).
+// those pointing into the copied hierarchy, lambdas by what they capture (a prefab's wired buttons
+// keep working in its copies).
 // No persistent (inspector) calls, no dynamic arguments.
 using System;
 using System.Collections.Generic;
