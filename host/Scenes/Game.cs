@@ -79,8 +79,8 @@ namespace Host
             Make.Add<WaveTimer>(go, ("timerText", Make.Text("WaveTimer", hud.transform)), ("waveText", Make.Text("WaveCount", hud.transform)),
                 ("timerBar", Make.Ui("WaveBar", hud.transform).AddComponent<Image>()), ("waveIcon", waveIcon));
             go.AddComponent<ObjectifManager>();
-            go.AddComponent<TierBuilding>();
-            Make.Add<ValueManager>(go, ("valueTexts", new TextMeshProUGUI[] { Make.Text("Scrap", hud.transform), Make.Text("Crystaline", hud.transform) }));
+            BuildMenu(hud, go.GetComponent<GameController>(), go);
+            Make.Add<ValueManager>(go, ("values", new[] { 300, 100 }), ("valueTexts", new TextMeshProUGUI[] { Make.Text("Scrap", hud.transform), Make.Text("Crystaline", hud.transform) }));
         }
 
         #endregion
@@ -211,6 +211,9 @@ namespace Host
         private static GameObject RoomKind(CellType type)
         {
             GameObject go = Make.Obj(type.ToString());
+            // Its box: what the enemies measure their reach to.
+            go.AddComponent<BoxCollider>().size = new Vector3(3 * CellScale, CellScale, 3 * CellScale);
+            GameObject ui = RoomSelection(go, type);
             GatherRoom gather = null;
             Structure structure;
             if (type == CellType.GatherRoom)
@@ -220,9 +223,18 @@ namespace Host
                     ("destroyDetected", Marker(go, "DestroyDetected")), ("ScrapStruct", Make.Obj("ScrapStruct", go.transform)),
                     ("CrystStruct", Make.Obj("CrystStruct", go.transform)));
                 structure = gather;
+                Make.Button("ExtractScrap", ui.transform, () => gather.SetExtract(Mineral.Scrap), "Scrap");
+                Make.Button("ExtractCrystaline", ui.transform, () => gather.SetExtract(Mineral.Crystaline), "Crystaline");
             }
-            else if (type == CellType.HabitationRoom) structure = Quarters(go);
+            else if (type == CellType.HabitationRoom)
+            {
+                HabitationRoom quarters = Quarters(go);
+                structure = quarters;
+                Make.Button("BuildQuarters", ui.transform, quarters.CreateHabitation, "Build");
+                Make.Button("DestroyQuarters", ui.transform, quarters.DestructHabitation, "Destroy");
+            }
             else structure = go.AddComponent<Structure>();
+            if (type == CellType.WorkShop) TrapTiles(go);
             Make.Set(structure, "life", 500f);
             Make.Set(structure, "repairTime", 10f);
 
@@ -391,7 +403,7 @@ namespace Host
             Room room = ScriptableObject.CreateInstance<Room>();
             room.name = "Room_" + id;
             room.roomId = id;
-            room.cost = new[] { 0, 0 };
+            room.cost = RoomCosts[id] ?? new[] { 0, 0 };
             List<Vector2> cells = new List<Vector2>(), suppr = new List<Vector2>(), corners = new List<Vector2>();
             for (int x = -half; x <= half; x++)
                 for (int y = -half; y <= half; y++)
