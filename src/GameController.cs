@@ -114,6 +114,8 @@ public class GameController : MonoBehaviour
         if (Grid.Instance.canLoad) return;
 
         CheckEndGame();
+        // The random events (power outages) count their time here.
+        EventManager.ActiveRandomEvent();
 
         if (GameManager.Instance.IsPauseActivated || SkilTreeOpen || IsInCinematic) return;
 
