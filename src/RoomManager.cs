@@ -34,8 +34,12 @@ public class RoomManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The rooms still standing: a dead room is no target until it is repaired, and with none left
+    /// the enemies go for the base.
+    /// </summary>
     public List<Vector2Int> GetTabNextPos()
     {
-        return tabNextPos;
+        return tabNextPos.FindAll(pos => !Grid.Instance.GetIsdead(pos.x, pos.y));
     }
 }
