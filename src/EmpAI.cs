@@ -69,7 +69,8 @@ public class EmpAI : MonoBehaviour, IStats
     private void Explosion()
     {
         ExplosionFx.SetActive(true);
-        foreach (Transform _unit in UnitSelection.Instance.UnitEnemyList)
+        // A copy of the list: a unit the blast kills leaves it.
+        foreach (Transform _unit in UnitSelection.Instance.UnitEnemyList.ToArray())
         {
             // The null check covers enemies destroyed during ExplosionDelay; every unit in range
             // is hit with a null attacker and stunned for StunDuration.
