@@ -1,4 +1,3 @@
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -8,50 +7,15 @@ namespace Game.Tests
     /// <summary>The waves out of the portal (J10) and the enemies' assault (J11), in the Game scene.</summary>
     public class Waves
     {
-        /// <summary>The Game scene streamed in with these waves.</summary>
-        private static Shell LoadedGame(WaveDatabase waves)
-        {
-            Shell shell = new Shell();
-            shell.Start("Game");
-            // Set after the scene's GameManager loaded the official waves, before the portal starts.
-            WaveManager.Data = waves;
-            shell.Execute("frames 100");
-            Assert.False(Grid.Instance.canLoad);
-            return shell;
-        }
-
-        /// <summary>One wave far away: the game goes on without enemies.</summary>
-        private static WaveDatabase Calm()
-        {
-            WaveDatabase waves = new WaveDatabase();
-            waves.Waves.Add(new Wave { Timer = 600, Splits = { Split(1, Enemies.SOLDIER) } });
-            return waves;
-        }
-
-        private static WaveStep Split(float timer, params Enemies[] enemies)
-        {
-            WaveStep step = new WaveStep { Timer = timer };
-            foreach (Enemies enemy in enemies) step.Enemies.Add(new WaveEnemy { Timer = 0.2f, Name = enemy });
-            return step;
-        }
-
-        /// <summary>A unit of the flock's own prefab, placed at a cell.</summary>
-        private static T Spawn<T>(Flock flock, float x, float y) where T : Component
-        {
-            GameObject prefab = (GameObject)typeof(Flock).GetField("AgentGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flock);
-            float scale = Grid.Instance.GetGridScale();
-            return flock.InstantiateFlockAgent(prefab, new Vector3(x * scale, 0, y * scale)).GetComponent<T>();
-        }
-
         private static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text; }
 
         [Fact]
         public void AWaveCountsDownOpensTheDoorSpawnsEachSplitIntoItsFlockAndTheNextWaitsForTheFieldToClear()
         {
             WaveDatabase waves = new WaveDatabase();
-            waves.Waves.Add(new Wave { Timer = 10, Splits = { Split(0.5f, Enemies.SOLDIER, Enemies.HEALER), Split(1, Enemies.MECHA) } });
-            waves.Waves.Add(new Wave { Timer = 30, Splits = { Split(0.5f, Enemies.SOLDIER) } });
-            Shell shell = LoadedGame(waves);
+            waves.Waves.Add(new Wave { Timer = 10, Splits = { Play.Split(0.5f, Enemies.SOLDIER, Enemies.HEALER), Play.Split(1, Enemies.MECHA) } });
+            waves.Waves.Add(new Wave { Timer = 30, Splits = { Play.Split(0.5f, Enemies.SOLDIER) } });
+            Shell shell = Play.Game(waves);
             UnitSelection units = UnitSelection.Instance;
             Animator door = Object.FindObjectOfType<Enter_Door>().transform.Find("PortalGate").GetComponent<Animator>();
             Assert.Equal("1 / 2", Text("WaveCount"));
@@ -81,14 +45,14 @@ namespace Game.Tests
         [Fact]
         public void EnemiesGoForTheBaseAndShootItHealersHealTheWoundedAndTheDeadLeaveEveryCount()
         {
-            Shell shell = LoadedGame(Calm());
+            Shell shell = Play.Game();
             UnitSelection units = UnitSelection.Instance;
             Vector3 start = Grid.Instance.GetStartPos();
-            StructLife life = (StructLife)typeof(Structure).GetField("structLife", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnitManager.nexus);
+            StructLife life = Play.Field<StructLife>(UnitManager.nexus, "structLife");
             float full = life.GetLife();
 
-            SoldierAI alien = Spawn<SoldierAI>(units.AlienFlock, start.x, start.z + 5);
-            Spawn<HealerAI>(units.EnemyHealerFlock, start.x + 1, start.z + 5);
+            SoldierAI alien = Play.Spawn<SoldierAI>(units.AlienFlock, start.x, start.z + 5);
+            Play.Spawn<HealerAI>(units.EnemyHealerFlock, start.x + 1, start.z + 5);
             GameController.Instance.CurrentEnemyCount = 2;
             shell.Execute("wait 10");
             Assert.True(life.GetLife() < full);
@@ -110,13 +74,13 @@ namespace Game.Tests
         [Fact]
         public void AnEnemyGoesForTheNearestUnitInSightNotOneBehindAWall()
         {
-            Shell shell = LoadedGame(Calm());
+            Shell shell = Play.Game();
             UnitSelection units = UnitSelection.Instance;
-            SoldierAI alien = Spawn<SoldierAI>(units.AlienFlock, 3, 15);
+            SoldierAI alien = Play.Spawn<SoldierAI>(units.AlienFlock, 3, 15);
             alien.StopUnit();
-            SoldierAI hidden = Spawn<SoldierAI>(units.SoldierFlock, 3, 16.2f);
-            SoldierAI seen = Spawn<SoldierAI>(units.SoldierFlock, 4.5f, 15);
-            SoldierAI farther = Spawn<SoldierAI>(units.SoldierFlock, 3, 13);
+            SoldierAI hidden = Play.Spawn<SoldierAI>(units.SoldierFlock, 3, 16.2f);
+            SoldierAI seen = Play.Spawn<SoldierAI>(units.SoldierFlock, 4.5f, 15);
+            SoldierAI farther = Play.Spawn<SoldierAI>(units.SoldierFlock, 3, 13);
             foreach (SoldierAI ally in new[] { hidden, seen, farther }) ally.StopUnit();
             GameObject wall = new GameObject("Wall");
             wall.layer = LayerMask.NameToLayer("Walls");

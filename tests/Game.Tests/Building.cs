@@ -1,0 +1,221 @@
+using Host;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Building (J13), gathering (J14), quarters (J15), room life (J16) and traps (J17).</summary>
+    public class Building
+    {
+        /// <summary>A room placed as the player places one: its button, R to turn it, a click on its
+        /// cell, a right click to stop placing; its power comes the next frame.</summary>
+        private static T PlaceRoom<T>(Shell shell, string button, int x, int y, int turns) where T : Component
+        {
+            shell.Execute("click " + button);
+            for (int i = 0; i < turns; i++) shell.Execute("key R");
+            Play.Click(shell, x, y);
+            shell.Execute("mouse 1 " + Play.Pixel(x, y));
+            return SaveRoomManager.Instance.gm.FindLast(r => r != null).GetComponent<T>();
+        }
+
+        /// <summary>A power cut at a cell, as EventManager makes one, or its end.</summary>
+        private static void Power(int x, int y, bool on)
+        {
+            Grid.Instance.SetStateElectricity(x, y, on);
+            ElectricityManager.Instance.EditElecGrid(x, y, on);
+            ElectricityManager.Instance.ConnectedRoom();
+        }
+
+        private static bool Shown(string name) { return GameObject.Find(name) != null; }
+        private static string Text(string parent, string name) { return GameObject.Find(parent).transform.Find(name).GetComponent<TMP_Text>().text; }
+
+        [Fact]
+        public void ChoosingARoomShowsTheAidsAndAClickPlacesItPaidIntoTheGridAndThePower()
+        {
+            Shell shell = Play.Game();
+            Assert.False(Shown("LinkAura"));
+            shell.Execute("click Gather");
+            Assert.True(Shown("LinkAura"));
+            Assert.True(Shown("Circle"));
+            shell.Execute("key R");
+            Play.Click(shell, 8, 15);
+
+            Assert.Equal(CellType.GatherRoom, Grid.Instance.GetCellType(8, 15));
+            Assert.Equal(1, Grid.Instance.GetRotationCell(8, 15));
+            Assert.Equal("200", Text("Canvas", "Scrap"));
+            Assert.Equal(1, GameController.Instance.GetBuildCurrentTab()[1]);
+            Assert.True(Grid.Instance.GetConnectedRoom(8, 15));
+            // The preview stays under the pointer: it now overlaps the room just built.
+            shell.Execute("frames 1");
+            Assert.True(Shown("OverRoom"));
+            Assert.Contains("GGGH", shell.Execute("map"));
+        }
+
+        [Fact]
+        public void AGatherRoomYieldsEverySecondItsDepositsBonusPlusTheResearchBonusOnlyWhileConnected()
+        {
+            Shell shell = Play.Game();
+            Cell[,] cells = Play.Field<Cell[,]>(Grid.Instance, "grid");
+            for (int x = 7; x <= 9; x++)
+                for (int y = 14; y <= 16; y++) cells[x, y].cellType = CellType.Stone;
+            cells[7, 14].cellType = CellType.AdjScrap;
+            cells[7, 14].bonusRessources = 1.5f;
+            cells[7, 16].cellType = CellType.Scrap;
+            cells[7, 16].bonusRessources = 2;
+            cells[9, 16].cellType = CellType.AdjCrystaline;
+            cells[9, 16].bonusRessources = 4;
+            PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
+            Play.Click(shell, 8, 15);
+            shell.Execute("click ExtractScrap");
+
+            int Yield()
+            {
+                int before = ValueManager.Instance.GetValue(0);
+                for (int i = 0; i < 60 && ValueManager.Instance.GetValue(0) == before; i++) shell.Execute("frames 1");
+                return ValueManager.Instance.GetValue(0) - before;
+            }
+            // 1 + 1.5 + 2, rounded up; the crystalline zone does not count for scrap.
+            Yield();
+            Assert.Equal(5, Yield());
+            GameController.Instance.Upgrade(new[] { 2, 0 });
+            Assert.Equal(7, Yield());
+
+            Power(8, 15, false);
+            Assert.Equal(0, Yield());
+        }
+
+        [Fact]
+        public void QuartersAddTenPlacesEachWhileConnectedUpToTheCapAndLoseThemUntilReconnected()
+        {
+            Shell shell = Play.Game();
+            TierBuilding.Instance.UnlockRoom(4, true);
+            PlaceRoom<HabitationRoom>(shell, "Quarters", 8, 15, 1);
+            Play.Click(shell, 8, 15);
+            shell.Execute("click BuildQuarters");
+            shell.Execute("click BuildQuarters");
+            Assert.Equal(20, UnitStorage.Instance.GetSize());
+
+            Power(8, 15, false);
+            shell.Execute("click BuildQuarters");
+            Assert.Equal(0, UnitStorage.Instance.GetSize());
+            Power(8, 15, true);
+            shell.Execute("frames 1");
+            Assert.Equal(20, UnitStorage.Instance.GetSize());
+
+            shell.Execute("click DestroyQuarters");
+            Assert.Equal(10, UnitStorage.Instance.GetSize());
+            UnitStorage.Instance.EditStorageSize(true, 190);
+            shell.Execute("click BuildQuarters");
+            Assert.Equal(200, UnitStorage.Instance.GetSize());
+        }
+
+        [Fact]
+        public void AnEnemyInsideSetsOffTheAlertsAndLightsAndAWorkerInsideRepairsAnOutageThenHealsTheRoom()
+        {
+            Shell shell = Play.Game();
+            GatherRoom room = PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
+            UnitSelection units = UnitSelection.Instance;
+            SoldierAI alien = Play.Spawn<SoldierAI>(units.AlienFlock, 8, 15);
+            alien.StopUnit();
+            shell.Execute("frames 2");
+            Assert.Equal(1, room.GetListCountEnemies());
+            Assert.True(Shown("Warning"));
+            Assert.True(Shown("Light_1"));
+            alien.Hurt(1000);
+            Assert.Equal(0, room.GetListCountEnemies());
+
+            Play.Spawn<WorkerAI>(units.WorkerFlock, 8, 15);
+            Power(8, 15, false);
+            // The repair takes the room's repair time (10 s, HERA repairs at 0.9) of one worker's work.
+            shell.Execute("wait 10.5");
+            Assert.False(Grid.Instance.GetStateElectricity(8, 15));
+            shell.Execute("wait 1");
+            Assert.True(Grid.Instance.GetStateElectricity(8, 15));
+            Assert.True(Grid.Instance.GetConnectedRoom(8, 15));
+
+            room.Hurt(100);
+            shell.Execute("wait 5");
+            Assert.InRange(room.SaveLifeFromFile(), 404, 406);
+        }
+
+        [Fact]
+        public void APowerOutageCutsOneRoomAMinuteAfterARoomDiedAndNeverTheSameRoomTwice()
+        {
+            Shell shell = Play.Game();
+            Structure[] rooms = new Structure[4];
+            for (int i = 0; i < rooms.Length; i++)
+            {
+                Build.Instance.EditGrid(5, 4, 4 + 4 * i, CellType.UnRef, 0);
+                MapRead.Instance.GenerateMap(4, 4 + 4 * i, 0);
+                rooms[i] = SaveRoomManager.Instance.gm.FindLast(r => r != null).GetComponent<Structure>();
+            }
+            shell.Execute("wait 61");
+            Assert.All(rooms, r => Assert.True(Grid.Instance.GetStateElectricity(4, (int)r.transform.position.z / 10)));
+
+            rooms[0].Hurt(100000);
+            shell.Execute("wait 61");
+            int cut = System.Array.FindAll(rooms, r => !Grid.Instance.GetStateElectricity(4, (int)r.transform.position.z / 10)).Length;
+            Assert.Equal(1, cut);
+            Assert.Single(EventManager.GetListOfRoomsInstantied().FindAll(r => r.hasAlreadyAnEvent));
+        }
+
+        [Fact]
+        public void ATrapOnAPoweredTileFiresTheEmpStunsThePanelShowsItAndDeleteFreesTheTile()
+        {
+            Shell shell = Play.Game();
+            foreach (int kind in new[] { 1, 5, 7 }) TierBuilding.Instance.UnlockRoom(kind, true);
+            Structure workshop = PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
+            shell.Execute("wait 1.1");
+            shell.Execute("click Minigun");
+            Play.Click(shell, 11, 14);
+            shell.Execute("click EMP");
+            Play.Click(shell, 13, 16);
+            shell.Execute("mouse 1 " + Play.Pixel(13, 16));
+            MinigunAI minigun = Object.FindObjectOfType<MinigunAI>();
+            Assert.NotNull(minigun);
+            Assert.NotNull(Object.FindObjectOfType<EmpAI>());
+
+            UnitSelection units = UnitSelection.Instance;
+            SoldierAI target = Play.Spawn<SoldierAI>(units.AlienFlock, 12, 12.5f);
+            target.StopUnit();
+            shell.Execute("wait 2");
+            Assert.True(target.Health < 100);
+
+            SoldierAI killed = Play.Spawn<SoldierAI>(units.AlienFlock, 13.5f, 16);
+            killed.Health = 30;
+            SoldierAI stunned = Play.Spawn<SoldierAI>(units.AlienFlock, 13.5f, 16);
+            shell.Execute("wait 1.2");
+            Assert.True(killed.IsDead);
+            Assert.Equal(EntityAI.State.Stun, stunned.StateMachine);
+            Assert.Equal(60, stunned.Health);
+            shell.Execute("wait 2.5");
+            Assert.Null(Object.FindObjectOfType<EmpAI>());
+
+            Play.Click(shell, 11, 14);
+            Assert.Equal("8", Text("TrapDetails", "Damage"));
+            Assert.Equal("300", Text("TrapDetails", "Range"));
+            shell.Execute("click DeleteTrap");
+            shell.Execute("wait 1.2");
+            Assert.True(minigun == null);
+            Assert.All(workshop.GetComponentsInChildren<TrapGestion>(), t => Assert.True(t.PlacementPossible()));
+        }
+
+        [Fact]
+        public void AnUnpoweredTurretStaysStill()
+        {
+            Shell shell = Play.Game();
+            foreach (int kind in new[] { 1, 7 }) TierBuilding.Instance.UnlockRoom(kind, true);
+            PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
+            Power(12, 15, false);
+            shell.Execute("wait 1.1");
+            shell.Execute("click Minigun");
+            Play.Click(shell, 11, 14);
+            SoldierAI target = Play.Spawn<SoldierAI>(UnitSelection.Instance.AlienFlock, 12, 12.5f);
+            target.StopUnit();
+            shell.Execute("wait 2");
+            Assert.Equal(EntityAI.State.None, Object.FindObjectOfType<MinigunAI>().StateMachine);
+            Assert.Equal(100, target.Health);
+        }
+    }
+}
