@@ -201,6 +201,7 @@ namespace Host
         /// the room is powered or the wild cell revealed (the README has the legend).</summary>
         private static string Map()
         {
+            if (global::Grid.Instance == null && GridGeneration.Instance != null) return PrototypeMap(GridGeneration.Instance);
             global::Grid grid = global::Grid.Instance ?? throw new ArgumentException("no map in this scene");
             const string wild = "osczx", rooms = "HBPEGRMFUQW";
             Dictionary<Vector2Int, bool> revealed = new Dictionary<Vector2Int, bool>();
@@ -223,6 +224,26 @@ namespace Host
                     bool on = type < CellType.Limit ? revealed.TryGetValue(new Vector2Int(x, y), out bool shown) && shown : grid.GetConnectedRoom(x, y);
                     text.Append(on ? char.ToUpperInvariant(c) : char.ToLowerInvariant(c));
                 }
+                text.AppendLine();
+            }
+            return text.ToString().TrimEnd();
+        }
+
+        /// <summary>The prototype map (GridGeneration) as drawn, north up, one character per cell
+        /// drawn by its type (the README has the legend), blank where none is drawn.</summary>
+        private static string PrototypeMap(GridGeneration grid)
+        {
+            const string types = "owigdHBPTpbu";
+            int size = grid.GetGridSize();
+            char[,] cells = new char[size, size];
+            foreach (Transform drawn in grid.transform)
+                foreach (Transform cell in drawn)
+                    if (Enum.TryParse(cell.name, out CellTypeGeneration type))
+                        cells[Mathf.RoundToInt(cell.position.x / grid.GetGridScale()), Mathf.RoundToInt(cell.position.z / grid.GetGridScale())] = types[(int)type];
+            StringBuilder text = new StringBuilder();
+            for (int y = size - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < size; x++) text.Append(cells[x, y] == 0 ? ' ' : cells[x, y]);
                 text.AppendLine();
             }
             return text.ToString().TrimEnd();

@@ -31,6 +31,10 @@ namespace Host
             Runtime.builders["Settings"] = Settings;
             Runtime.builders["Game"] = Game;
             Runtime.builders["EndGame"] = EndGame;
+            Runtime.builders["ProjTest"] = ProjTest;
+            Runtime.builders["FlockTest"] = FlockTest;
+            Runtime.builders["GridGeneration"] = GridGeneration;
+            Runtime.builders["Defenses"] = Defenses;
         }
     }
 }
