@@ -5,7 +5,8 @@ public class FlockTemp : MonoBehaviour
     public Flock Flock;
     public GameObject Agent;
     /// <summary>
-    /// All agents spawn at the origin and are left to separate through avoidance.
+    /// The agents spawn on a ring around the origin and are left to separate through avoidance
+    /// (agents on one point have no way apart, and one at the origin would not start halted).
     /// </summary>
     public int Nb; // The number of agents
 
@@ -13,7 +14,7 @@ public class FlockTemp : MonoBehaviour
     {
         for (int i = 0; i < Nb; i++)
         {
-            Flock.InstantiateFlockAgent(Agent, Vector3.zero);
+            Flock.InstantiateFlockAgent(Agent, Quaternion.Euler(0, 360f * i / Nb, 0) * Vector3.forward * 2);
         }
     }
 
