@@ -35,6 +35,16 @@ public class Build : MonoBehaviour
         Room room = rooms[id];
         Grid grid = Grid.Instance;
 
+        // The prototype map (GridGeneration) has no Grid: there the room's other cells take the
+        // prototype's type of the same name, and its own cell keeps the type it was given.
+        if (grid == null)
+        {
+            foreach (Vector2 offset in RoomSuppr(room, rotation))
+                GridGeneration.Instance.ModifieCell(x + Mathf.CeilToInt(offset.x), y + Mathf.CeilToInt(offset.y),
+                    (CellTypeGeneration)System.Enum.Parse(typeof(CellTypeGeneration), type.ToString()));
+            return;
+        }
+
         foreach (Vector2 offset in RoomSuppr(room, rotation))
             grid.ModifieCell(x + Mathf.CeilToInt(offset.x), y + Mathf.CeilToInt(offset.y), type);
 
