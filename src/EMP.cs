@@ -65,8 +65,7 @@ public class EMP : Defense
                 }
                 break;
         }
-        // Strictly below zero: a trap at exactly 0 life stays alive here.
-        if(life < 0 && state != DefensesState.Dead)
+        if(life <= 0 && state != DefensesState.Dead)
         {
             state = DefensesState.Dead;
             // Unlinks this trap from every enemy that targets it so they stop aiming at an object

@@ -80,7 +80,7 @@ public class EnemiesEntity : MonoBehaviour
 
     /// <summary>
     /// A shot of a defense (Fire, team 0) takes its damage from the robot's life; the robot dies
-    /// once life is below zero.
+    /// once its life is down to zero.
     /// </summary>
     public void GetHurt(float _damage)
     {

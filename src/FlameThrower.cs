@@ -78,7 +78,7 @@ public class FlameThrower : Defense
         }
         // Death check runs after the switch, so the Dead branch starts counting down on the next
         // frame.
-        if (life < 0 && state != DefensesState.Dead)
+        if (life <= 0 && state != DefensesState.Dead)
         {
             state = DefensesState.Dead;
             for (int i = 0; i < isTargets.Count; i++)

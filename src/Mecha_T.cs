@@ -17,8 +17,6 @@ public class Mecha_T : EnemiesEntity
         objectif = 0;
         agent = GetComponent<NavMeshAgent>();
         SearchDestination();
-        // Life stays above zero only while it is not negative, so the robot dies only once life
-        // drops below zero.
         stats = new Stats(10, 10, 1);
         speed = agent.speed;
         fire = canon.GetComponent<Fire>();
@@ -102,7 +100,7 @@ public class Mecha_T : EnemiesEntity
         #region Dead
         // Checked after the switch so that death overrides whatever state ran this frame, and only
         // once thanks to the Dead guard.
-        if(stats.life < 0 && state != EnemyState.Dead)
+        if(stats.life <= 0 && state != EnemyState.Dead)
         {
             state = EnemyState.Dead;
             // Clears this robot from every defense that tracks it, so defenses stop aiming at a

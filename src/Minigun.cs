@@ -71,7 +71,7 @@ public class Minigun : Defense
                 }
                 break;
         }
-        if (life < 0 && state != DefensesState.Dead)
+        if (life <= 0 && state != DefensesState.Dead)
         {
             state = DefensesState.Dead;
             for (int i = 0; i < isTargets.Count; i++)
