@@ -1,7 +1,9 @@
 // Stand-in for Unity's Camera and Screen: a camera that looks straight down on a 1920x1080 screen.
 // Pixel (sx, sy) is world x = cam.x + (sx - 960)·k, z = cam.z + (sy - 540)·k with
 // k = orthographicSize / 540, whatever the camera's rotation, fieldOfView or `orthographic`;
-// the screen point's z is the depth below the camera. Nothing is drawn; no viewports, no culling.
+// the screen point's z is the depth below the camera. A camera the host marks `facesForward` (the
+// old skill tree editor's, over the x-y plane) looks along +z instead: pixel (sx, sy) is world
+// x, y, and z is the depth in front of it. Nothing is drawn; no viewports, no culling.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,6 +24,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; }
         public float fieldOfView { get; set; } = 60f;
+        internal bool facesForward;
 
         /// <summary>The first enabled camera on an active scene object tagged "MainCamera".</summary>
         public static Camera main
@@ -40,11 +43,13 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos)
         {
             Vector3 cam = transform.position;
+            if (facesForward) return new Ray(new Vector3(WorldX(pos.x), WorldY(pos.y), cam.z), new Vector3(0f, 0f, 1f));
             return new Ray(new Vector3(WorldX(pos.x), cam.y, WorldZ(pos.y)), new Vector3(0f, -1f, 0f));
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
+            if (facesForward) return new Vector3(WorldX(position.x), WorldY(position.y), transform.position.z + position.z);
             return new Vector3(WorldX(position.x), transform.position.y - position.z, WorldZ(position.y));
         }
 
@@ -57,10 +62,12 @@ namespace UnityEngine
         {
             Vector3 cam = transform.position;
             float k = Scale;
+            if (facesForward) return new Vector3(Screen.width / 2f + (position.x - cam.x) / k, Screen.height / 2f + (position.y - cam.y) / k, position.z - cam.z);
             return new Vector3(Screen.width / 2f + (position.x - cam.x) / k, Screen.height / 2f + (position.z - cam.z) / k, cam.y - position.y);
         }
 
         private float WorldX(float sx) { return transform.position.x + (sx - Screen.width / 2f) * Scale; }
         private float WorldZ(float sy) { return transform.position.z + (sy - Screen.height / 2f) * Scale; }
+        private float WorldY(float sy) { return transform.position.y + (sy - Screen.height / 2f) * Scale; }
     }
 }
