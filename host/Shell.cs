@@ -21,6 +21,7 @@ namespace Host
     {
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         private int errorsSeen;
+        private GameObject held;
 
         /// <summary>Resets the engine, loads the first scene and runs its first frame.</summary>
         public string Start(string scene)
@@ -77,8 +78,10 @@ namespace Host
                 case "type": return Type(a[0], a.Count > 1 ? a[1] : "");
                 case "slide": return Slide(a[0], float.Parse(a[1], Inv));
                 case "key": Input.PressKey(Key(a[0])); Runtime.Frame(); Input.ReleaseKey(Key(a[0])); Runtime.Frame(); return "key " + a[0];
-                case "hold": Input.PressKey(Key(a[0])); Runtime.Frame(); return "holding " + a[0];
-                case "release": Input.ReleaseKey(Key(a[0])); Runtime.Frame(); return "released " + a[0];
+                case "hold":
+                    if (a.Count > 1) return Hold(Key(a[0]), a.GetRange(1, a.Count - 1));
+                    Input.PressKey(Key(a[0])); Runtime.Frame(); return "holding " + a[0];
+                case "release": Release(Key(a[0])); Runtime.Frame(); return "released " + a[0];
                 case "text": return Text(string.Join(" ", a));
                 case "mouse": return Mouse(Button(a[0]), Num(a[1]), Num(a[2]));
                 case "drag": return Drag(Button(a[0]), Num(a[1]), Num(a[2]), Num(a[3]), Num(a[4]));
@@ -151,6 +154,39 @@ namespace Host
             else throw new ArgumentException(name + " is not a slider");
             Runtime.Frame();
             return "slid " + name + " to " + value.ToString(Inv);
+        }
+
+        /// <summary>A mouse button held on a UI object (`hold Mouse0 NAME`: it is under the pointer,
+        /// its pointer-down handlers run) or at a screen pixel (`hold Mouse0 X Y`: the pointer moves
+        /// there, still on the object it went down on).</summary>
+        private string Hold(KeyCode button, List<string> at)
+        {
+            if (at.Count == 1)
+            {
+                held = Find(at[0], true) ?? throw new ArgumentException("no active object " + at[0]);
+                EventSystem.pointerOverUI = true;
+                EventSystem.pointerHits.Clear();
+                EventSystem.pointerHits.Add(held);
+                Input.SetMousePosition(new Vector3(held.transform.position.x, held.transform.position.y, 0));
+                foreach (IPointerDownHandler h in held.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
+            }
+            else Input.SetMousePosition(new Vector3(Num(at[0]), Num(at[1]), 0));
+            Input.PressKey(button);
+            Runtime.Frame();
+            return "holding " + button + (at.Count == 1 ? " on " + at[0] : " at " + at[0] + "," + at[1]);
+        }
+
+        /// <summary>Lets a key go; a mouse button let go over a UI object runs its pointer-up handlers.</summary>
+        private void Release(KeyCode key)
+        {
+            if (held != null && key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6)
+            {
+                foreach (IPointerUpHandler h in held.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
+                held = null;
+                EventSystem.pointerOverUI = false;
+                EventSystem.pointerHits.Clear();
+            }
+            Input.ReleaseKey(key);
         }
 
         /// <summary>Typed characters: the keys go down in one frame with the characters as inputString.</summary>
@@ -239,6 +275,14 @@ namespace Host
                 GameObject parent = Find(name.Substring(0, slash), activeOnly);
                 GameObject child = parent?.transform.Find(name.Substring(slash + 1))?.gameObject;
                 return child != null && (child.activeInHierarchy || !activeOnly) ? child : null;
+            }
+            // NAME#N: the N-th active object of that name (copies of one prefab share a name).
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+            {
+                foreach (GameObject go in Runtime.SceneObjects())
+                    if (go.name == name.Substring(0, hash) && go.activeInHierarchy && --n == 0) return go;
+                return null;
             }
             GameObject inactive = null;
             foreach (GameObject go in Runtime.SceneObjects())
