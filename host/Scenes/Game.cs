@@ -497,7 +497,7 @@ namespace Host
         /// tree prefab; its child 0 is the trees' camera.</summary>
         private static void SkillTreeManager()
         {
-            if (skillTree == null) skillTree = Make.Prefab(SkillTreePrefab);
+            if (skillTree == null) skillTree = Make.Prefab(() => SkillTreePrefab(Skill));
             GameObject go = Make.Obj("SkillTreeManager");
             GameObject cam = Make.Obj("SkillTreeCamera", go.transform);
             cam.AddComponent<Camera>();
@@ -508,16 +508,16 @@ namespace Host
         }
 
         /// <summary>A tree: child 0 its interface (title, resources, the skill's card, close), child 1
-        /// its skills, a placeholder first.</summary>
-        private static GameObject SkillTreePrefab()
+        /// its skills (made by `skillOf` from the link prefab), a placeholder first.</summary>
+        internal static GameObject SkillTreePrefab(System.Func<GameObject, GameObject> skillOf)
         {
             GameObject link = Make.Prefab(SkillLink);
-            GameObject skill = Make.Prefab(() => Skill(link));
+            GameObject skill = Make.Prefab(() => skillOf(link));
             GameObject tree = Make.Ui("SkillTree", null);
             tree.AddComponent<Canvas>();
             GameObject ui = Make.Ui("TreeUI", tree.transform);
             GameObject skills = Make.Ui("Skills", tree.transform);
-            Skill(link).transform.SetParent(skills.transform, false);
+            skillOf(link).transform.SetParent(skills.transform, false);
 
             GameObject card = Make.Ui("DescriptionCard", ui.transform);
             card.AddComponent<Animator>();
@@ -534,7 +534,7 @@ namespace Host
 
         /// <summary>A skill: child 0 its links to its requirements, its icon ("Sprite", two per
         /// UpgradeType: locked then acquired), fill, selection, button and timer.</summary>
-        private static GameObject Skill(GameObject link)
+        internal static GameObject Skill(GameObject link)
         {
             GameObject skill = Make.Ui("Skill", null);
             RectTransform links = (RectTransform)Make.Ui("Links", skill.transform).transform;

@@ -31,6 +31,8 @@ namespace Host
             Runtime.builders["Settings"] = Settings;
             Runtime.builders["Game"] = Game;
             Runtime.builders["EndGame"] = EndGame;
+            Runtime.builders["SkillTree_V2"] = SkillTreeEditor;
+            Runtime.builders["SkillTree"] = OldSkillTreeEditor;
         }
     }
 }
