@@ -63,6 +63,8 @@ public class SkillTree_V2 : MonoBehaviour
         foreach (Skill_V2 s in skills)
         {
             s.LinkSetup();
+            // Set up again now that its links exist, so an acquired skill's links load filled.
+            s.Setup(s.GetData());
         }
 
         // Needs the manager as parent, which SkillTreeManager_V2.Load sets before calling this.
@@ -197,6 +199,9 @@ public class SkillTree_V2 : MonoBehaviour
 
     public void ResetSkillState()
     {
+        // Rebuilt first so the list follows its children (deepest first): the loop below then
+        // resets a skill's requirements before the skill itself.
+        UpdateGO();
         for (int i = skills.Count - 1; i >= 0; i--)
         {
             skills[i].GetComponent<Skill_V2>().ResetState();
