@@ -313,6 +313,8 @@ public class Skill_V2 : MonoBehaviour
         foreach (int id in data.unlockables)
         {
             tree.FindSkill(id).GetComponent<Skill_V2>().GetData().requirements.Remove(data.id);
+            // Its links are redrawn without the one to this skill.
+            tree.FindSkill(id).LinkSetup();
             deleteQueue.Enqueue(tree.FindSkill(id).gameObject);
         }
 
