@@ -171,6 +171,8 @@ public class SkillTree : MonoBehaviour
             needOneMoreCheck = false;
             for (int i = 0; i < transform.childCount-1; i++)
             {
+                // The selection highlights CamMovement puts first in the tree have no Skill.
+                if (transform.GetChild(i).GetComponent<Skill>() == null) continue;
                 if (transform.GetChild(i).GetComponent<Skill>().info.depth <
                     transform.GetChild(i + 1).GetComponent<Skill>().info.depth)
                 {
