@@ -179,9 +179,11 @@ namespace Host
         /// <summary>Lets a key go; a mouse button let go over a UI object runs its pointer-up handlers.</summary>
         private void Release(KeyCode key)
         {
-            if (held != null && key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6)
+            if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6)
             {
-                foreach (IPointerUpHandler h in held.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
+                // An object the press deleted gets no pointer-up.
+                if (held != null)
+                    foreach (IPointerUpHandler h in held.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
                 held = null;
                 EventSystem.pointerOverUI = false;
                 EventSystem.pointerHits.Clear();
