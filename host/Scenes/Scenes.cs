@@ -35,6 +35,8 @@ namespace Host
             Runtime.builders["FlockTest"] = FlockTest;
             Runtime.builders["GridGeneration"] = GridGeneration;
             Runtime.builders["Defenses"] = Defenses;
+            Runtime.builders["SkillTree_V2"] = SkillTreeEditor;
+            Runtime.builders["SkillTree"] = OldSkillTreeEditor;
         }
     }
 }
