@@ -108,7 +108,7 @@ namespace Host
             go.AddComponent<BlockManager>();
             go.AddComponent<RoomManager>();
             go.AddComponent<SaveRoomManager>();
-            go.AddComponent<SaveTrapManager>();
+            Make.Add<SaveTrapManager>(go, ("traps", TrapPrefabs()));
         }
 
         /// <summary>One prefab per CellType at the type's value; the cells a room covers besides its
