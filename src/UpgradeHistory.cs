@@ -60,13 +60,8 @@ public static class UpgradeHistory
         Vector2 attackSpeedAndArmor = SaveSystem.GetSaveable<Vector2>(_entityType.ToString() + ".y");
         Vector4 upgrade = new Vector4(healthAndDamage.x, healthAndDamage.y, attackSpeedAndArmor.x, attackSpeedAndArmor.y);
 
-        // The reset comes before the set because SetEntityUpgrade adds to the current value. Every
-        // other type is also reset to one, so only the type passed keeps its loaded upgrade.
-        ResetAll();
-
-        // The loaded vector is added on top of Vector4.one, so saved (1,1,1,1) loads back as
-        // (2,2,2,2).
-        SetEntityUpgrade(_entityType, upgrade);
+        // The saved upgrade replaces this type's own, and leaves the other types as they are.
+        entityUpgrade[_entityType] = upgrade;
     }
 
     public static Vector4 GetEntityUpgrade(EntityType _entityType)
