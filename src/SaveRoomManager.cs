@@ -41,7 +41,9 @@ public class SaveRoomManager : MonoBehaviour
             {
                 life = gather.SaveLifeFromFile();
                 value_1 = (int)gather.GetExtract();
-                value_2 = gather.GetBonus();
+                // The deposits' bonus alone: GetBonus adds the production and the research bonus,
+                // which the loaded game has already.
+                value_2 = gather.GetBonus() - Mathf.CeilToInt(gather.GetProduction()) - GameController.Instance.RessourcesBonus[value_1];
             }
             else if (habitation != null)
             {
