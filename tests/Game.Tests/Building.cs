@@ -8,25 +8,6 @@ namespace Game.Tests
     /// <summary>Building (J13), gathering (J14), quarters (J15), room life (J16) and traps (J17).</summary>
     public class Building
     {
-        /// <summary>A room placed as the player places one: its button, R to turn it, a click on its
-        /// cell, a right click to stop placing; its power comes the next frame.</summary>
-        private static T PlaceRoom<T>(Shell shell, string button, int x, int y, int turns) where T : Component
-        {
-            shell.Execute("click " + button);
-            for (int i = 0; i < turns; i++) shell.Execute("key R");
-            Play.Click(shell, x, y);
-            shell.Execute("mouse 1 " + Play.Pixel(x, y));
-            return SaveRoomManager.Instance.gm.FindLast(r => r != null).GetComponent<T>();
-        }
-
-        /// <summary>A power cut at a cell, as EventManager makes one, or its end.</summary>
-        private static void Power(int x, int y, bool on)
-        {
-            Grid.Instance.SetStateElectricity(x, y, on);
-            ElectricityManager.Instance.EditElecGrid(x, y, on);
-            ElectricityManager.Instance.ConnectedRoom();
-        }
-
         private static bool Shown(string name) { return GameObject.Find(name) != null; }
         private static string Text(string parent, string name) { return GameObject.Find(parent).transform.Find(name).GetComponent<TMP_Text>().text; }
 
@@ -56,16 +37,13 @@ namespace Game.Tests
         public void AGatherRoomYieldsEverySecondItsDepositsBonusPlusTheResearchBonusOnlyWhileConnected()
         {
             Shell shell = Play.Game();
+            Play.Deposit(8, 15, -1, -1, CellType.AdjScrap, 1.5f);
             Cell[,] cells = Play.Field<Cell[,]>(Grid.Instance, "grid");
-            for (int x = 7; x <= 9; x++)
-                for (int y = 14; y <= 16; y++) cells[x, y].cellType = CellType.Stone;
-            cells[7, 14].cellType = CellType.AdjScrap;
-            cells[7, 14].bonusRessources = 1.5f;
             cells[7, 16].cellType = CellType.Scrap;
             cells[7, 16].bonusRessources = 2;
             cells[9, 16].cellType = CellType.AdjCrystaline;
             cells[9, 16].bonusRessources = 4;
-            PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
+            Play.PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
             Play.Click(shell, 8, 15);
             shell.Execute("click ExtractScrap");
 
@@ -81,7 +59,7 @@ namespace Game.Tests
             GameController.Instance.Upgrade(new[] { 2, 0 });
             Assert.Equal(7, Yield());
 
-            Power(8, 15, false);
+            Play.Power(8, 15, false);
             Assert.Equal(0, Yield());
         }
 
@@ -90,16 +68,16 @@ namespace Game.Tests
         {
             Shell shell = Play.Game();
             TierBuilding.Instance.UnlockRoom(4, true);
-            PlaceRoom<HabitationRoom>(shell, "Quarters", 8, 15, 1);
+            Play.PlaceRoom<HabitationRoom>(shell, "Quarters", 8, 15, 1);
             Play.Click(shell, 8, 15);
             shell.Execute("click BuildQuarters");
             shell.Execute("click BuildQuarters");
             Assert.Equal(20, UnitStorage.Instance.GetSize());
 
-            Power(8, 15, false);
+            Play.Power(8, 15, false);
             shell.Execute("click BuildQuarters");
             Assert.Equal(0, UnitStorage.Instance.GetSize());
-            Power(8, 15, true);
+            Play.Power(8, 15, true);
             shell.Execute("frames 1");
             Assert.Equal(20, UnitStorage.Instance.GetSize());
 
@@ -114,7 +92,7 @@ namespace Game.Tests
         public void AnEnemyInsideSetsOffTheAlertsAndLightsAndAWorkerInsideRepairsAnOutageThenHealsTheRoom()
         {
             Shell shell = Play.Game();
-            GatherRoom room = PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
+            GatherRoom room = Play.PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
             UnitSelection units = UnitSelection.Instance;
             SoldierAI alien = Play.Spawn<SoldierAI>(units.AlienFlock, 8, 15);
             alien.StopUnit();
@@ -126,7 +104,7 @@ namespace Game.Tests
             Assert.Equal(0, room.GetListCountEnemies());
 
             Play.Spawn<WorkerAI>(units.WorkerFlock, 8, 15);
-            Power(8, 15, false);
+            Play.Power(8, 15, false);
             // The repair takes the room's repair time (10 s, HERA repairs at 0.9) of one worker's work.
             shell.Execute("wait 10.5");
             Assert.False(Grid.Instance.GetStateElectricity(8, 15));
@@ -165,7 +143,7 @@ namespace Game.Tests
         {
             Shell shell = Play.Game();
             foreach (int kind in new[] { 1, 5, 7 }) TierBuilding.Instance.UnlockRoom(kind, true);
-            Structure workshop = PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
+            Structure workshop = Play.PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
             shell.Execute("wait 1.1");
             shell.Execute("click Minigun");
             Play.Click(shell, 11, 14);
@@ -206,8 +184,8 @@ namespace Game.Tests
         {
             Shell shell = Play.Game();
             foreach (int kind in new[] { 1, 7 }) TierBuilding.Instance.UnlockRoom(kind, true);
-            PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
-            Power(12, 15, false);
+            Play.PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
+            Play.Power(12, 15, false);
             shell.Execute("wait 1.1");
             shell.Execute("click Minigun");
             Play.Click(shell, 11, 14);

@@ -49,6 +49,36 @@ namespace Game.Tests
         /// <summary>A left click over a cell.</summary>
         internal static string Click(Shell shell, float x, float y) { return shell.Execute("mouse 0 " + Pixel(x, y)); }
 
+        /// <summary>A room placed as the player places one: its button, R to turn it, a click on its
+        /// cell, a right click to stop placing; its power comes the next frame.</summary>
+        internal static T PlaceRoom<T>(Shell shell, string button, int x, int y, int turns) where T : Component
+        {
+            shell.Execute("click " + button);
+            for (int i = 0; i < turns; i++) shell.Execute("key R");
+            Play.Click(shell, x, y);
+            shell.Execute("mouse 1 " + Play.Pixel(x, y));
+            return SaveRoomManager.Instance.gm.FindLast(r => r != null).GetComponent<T>();
+        }
+
+        /// <summary>A power cut at a cell, as EventManager makes one, or its end.</summary>
+        internal static void Power(int x, int y, bool on)
+        {
+            Grid.Instance.SetStateElectricity(x, y, on);
+            ElectricityManager.Instance.EditElecGrid(x, y, on);
+            ElectricityManager.Instance.ConnectedRoom();
+        }
+
+        /// <summary>A 3x3 block of plain stone around a cell, then that cell a deposit or zone of
+        /// that value (before a room is built on it).</summary>
+        internal static void Deposit(int x, int y, int dx, int dy, CellType type, float value)
+        {
+            Cell[,] cells = Field<Cell[,]>(Grid.Instance, "grid");
+            for (int i = -1; i <= 1; i++)
+                for (int j = -1; j <= 1; j++) cells[x + i, y + j].cellType = CellType.Stone;
+            cells[x + dx, y + dy].cellType = type;
+            cells[x + dx, y + dy].bonusRessources = value;
+        }
+
         /// <summary>A unit of the flock's own prefab, placed at a cell.</summary>
         internal static T Spawn<T>(Flock flock, float x, float y) where T : Component
         {
