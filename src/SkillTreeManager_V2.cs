@@ -125,6 +125,20 @@ public class SkillTreeManager_V2 : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A research room's button: the game's cameras and interface give way to the entity's tree
+    /// until its close button (CloseSkillTree) shows them again.
+    /// </summary>
+    public void OpenTree(string entityName)
+    {
+        foreach (string view in new[] { "MainCamera", "MiniMapCam", "CameraViewPort", "Canvas", "CanvasSelection" })
+        {
+            GameObject.Find(view).SetActive(false);
+        }
+        GameController.Instance.SkilTreeOpen = true;
+        DisplayTree(entityName);
+    }
+
     public void CloseTree()
     {
         int i = 0;
