@@ -40,7 +40,7 @@ namespace Host
             Singletons(hud);
             GameObject loading = LoadingScreen();
             Units(cam.GetComponent<Camera>(), selectionCanvas.GetComponent<Canvas>(), loading);
-            SkillTreeManager();
+            SkillTreeManager(hud);
             FactionHud(hud);
             PauseMenu(hud, events);
         }
@@ -519,21 +519,35 @@ namespace Host
         #region Skill tree
 
         /// <summary>"SkillTreeManager": one hidden tree per entity of SkillTreeBase.txt, made from the
-        /// tree prefab; its child 0 is the trees' camera.</summary>
-        private static void SkillTreeManager()
+        /// tree prefab; its child 0 is the trees' camera. A research room's page of the selection
+        /// panel opens them.</summary>
+        private static void SkillTreeManager(GameObject hud)
         {
             if (skillTree == null) skillTree = Make.Prefab(() => SkillTreePrefab(Skill));
             GameObject go = Make.Obj("SkillTreeManager");
-            GameObject cam = Make.Obj("SkillTreeCamera", go.transform);
-            cam.AddComponent<Camera>();
-            CamMovement_V2 movement = cam.AddComponent<CamMovement_V2>();
-            cam.SetActive(false);
+            CamMovement_V2 movement = SkillTreeCamera(go);
             GameObject edit = Make.Button("EditMode", go.transform, null, "Edit").gameObject;
-            Make.Add<SkillTreeManager_V2>(go, ("treePrefab", skillTree), ("cam", movement), ("editButtonI", edit.GetComponent<Image>()), ("editT", edit));
+            SkillTreeManager_V2 manager = Make.Add<SkillTreeManager_V2>(go, ("treePrefab", skillTree), ("cam", movement),
+                ("editButtonI", edit.GetComponent<Image>()), ("editT", edit));
+            Transform research = hud.transform.Find("SelectionPanel/" + SelectId.UpgradeRoom);
+            foreach (string entity in new[] { "Soldier", "Healer", "Mecha", "Emp", "FlameThrower", "Minigun", "Building" })
+                Make.Button(entity + "Tree", research, () => manager.OpenTree(entity), entity);
+        }
+
+        /// <summary>The trees' camera, hidden until a tree shows: it pans and zooms the tree.</summary>
+        internal static CamMovement_V2 SkillTreeCamera(GameObject manager)
+        {
+            GameObject cam = Make.Obj("SkillTreeCamera", manager.transform);
+            cam.AddComponent<Camera>();
+            CamMovement_V2 movement = Make.Add<CamMovement_V2>(cam, ("camCenter", Make.Obj("CamCenter", cam.transform).transform), ("speedCoef", 2000f),
+                ("inertiaCoef", 5f), ("boundOffset", 200f), ("zoomMin", 0.5f), ("zoomMax", 2f), ("zoomCoef", 20f));
+            cam.SetActive(false);
+            return movement;
         }
 
         /// <summary>A tree: child 0 its interface (title, resources, the skill's card, close), child 1
-        /// its skills (made by `skillOf` from the link prefab), a placeholder first.</summary>
+        /// its skills (made by `skillOf` from the link prefab), a placeholder first, child 2 its
+        /// background, child 3 the corners of its bounds that CamMovement_V2 keeps the view in.</summary>
         internal static GameObject SkillTreePrefab(System.Func<GameObject, GameObject> skillOf)
         {
             GameObject link = Make.Prefab(SkillLink);
@@ -550,10 +564,14 @@ namespace Host
                 ("description", Make.Text("Description", card.transform)), ("ressourceI", Make.Ui("Ressource", card.transform).AddComponent<Image>()),
                 ("coefSpeed", 1f));
             Button close = Make.Button("Close", ui.transform, null, "Close");
-            close.gameObject.AddComponent<CloseSkillTree>();
+            close.onClick.AddListener(close.gameObject.AddComponent<CloseSkillTree>().Close);
             Make.Add<SkillTree_V2>(tree, ("skillPrefab", skill), ("linkPrefab", link), ("card", card.GetComponent<DescriptionCard>()),
                 ("title", Make.Text("Title", ui.transform)), ("scrapS", Make.Sprite("ScrapIcon")), ("crystallineS", Make.Sprite("CrystalineIcon")),
                 ("scrapT", Make.Text("ScrapValue", ui.transform)), ("crystallineT", Make.Text("CrystalineValue", ui.transform)), ("closeButton", close));
+            Make.Ui("Background", tree.transform);
+            GameObject bounds = Make.Ui("Bounds", tree.transform);
+            Make.Ui("CornerMin", bounds.transform);
+            Make.Ui("CornerMax", bounds.transform);
             return tree;
         }
 
@@ -591,7 +609,8 @@ namespace Host
         private static GameObject SkillLink()
         {
             GameObject link = Make.Ui("Link", null);
-            Make.Ui("Fill", link.transform).AddComponent<Image>();
+            // A link starts empty: it fills as its skill is bought.
+            Make.Ui("Fill", link.transform).AddComponent<Image>().fillAmount = 0;
             Make.Ui("Line", link.transform).AddComponent<Image>();
             GameObject fx = Make.Ui("FX", link.transform);
             Make.Add<LinkUpdate>(link, ("p1", fx.AddComponent<ParticleSystem>()), ("p2", Make.Obj("FX2", fx.transform).AddComponent<ParticleSystem>()));

@@ -14,15 +14,11 @@ namespace Host
         /// it into the file, R resets its states; the edit button toggles edit mode.</summary>
         private static void SkillTreeEditor()
         {
-            if (editorTree == null) editorTree = Make.Prefab(EditorTreePrefab);
+            if (editorTree == null) editorTree = Make.Prefab(() => SkillTreePrefab(EditorSkill));
             Events();
             Make.Add<ValueManager>(Make.Obj("ValueManager"), ("values", new[] { 500, 500 }));
             GameObject go = Make.Obj("SkillTreeManager");
-            GameObject cam = Make.Obj("SkillTreeCamera", go.transform);
-            cam.AddComponent<Camera>();
-            CamMovement_V2 movement = Make.Add<CamMovement_V2>(cam, ("camCenter", Make.Obj("CamCenter", cam.transform).transform), ("speedCoef", 2000f),
-                ("inertiaCoef", 5f), ("boundOffset", 200f), ("zoomMin", 0.5f), ("zoomMax", 2f), ("zoomCoef", 20f));
-            cam.SetActive(false);
+            CamMovement_V2 movement = SkillTreeCamera(go);
             SkillTreeManager_V2 manager = go.AddComponent<SkillTreeManager_V2>();
             Button edit = Make.Button("EditMode", UiCanvas().transform, manager.SetEditMod, "Edit");
             Make.Set(manager, "treePrefab", editorTree);
@@ -32,24 +28,10 @@ namespace Host
             Make.Set(manager, "editT", edit.gameObject);
         }
 
-        /// <summary>The Game's tree with the editor's skills, and its child 3: the corners of its
-        /// bounds that CamMovement_V2 keeps the view in (child 2 is its background).</summary>
-        private static GameObject EditorTreePrefab()
-        {
-            GameObject tree = SkillTreePrefab(EditorSkill);
-            Make.Ui("Background", tree.transform);
-            GameObject bounds = Make.Ui("Bounds", tree.transform);
-            Make.Ui("CornerMin", bounds.transform);
-            Make.Ui("CornerMax", bounds.transform);
-            return tree;
-        }
-
         /// <summary>The Game's skill with the editor's buttons: Add (a child skill) and Link (the next
         /// skill whose icon is clicked becomes a requirement).</summary>
         private static GameObject EditorSkill(GameObject link)
         {
-            // A link starts empty: it fills as its skill is bought.
-            link.transform.Find("Fill").GetComponent<Image>().fillAmount = 0;
             GameObject skill = Skill(link);
             Skill_V2 script = skill.GetComponent<Skill_V2>();
             Make.Button("Add", skill.transform, script.AddSkill, "+");
