@@ -27,6 +27,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AResearchRoomOpensATreeWhereAHeldSkillIsBoughtForItsEffectAndCloseReturnsToTheGame()
+        {
+            Shell shell = Play.Game();
+            Play.PlaceRoom<Structure>(shell, "Research", 8, 15, 1);
+            SoldierAI soldier = Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 3, 15);
+            soldier.StopUnit();
+            Play.Click(shell, 8, 15);
+            Run(shell, "click SoldierTree");
+            Assert.Null(GameObject.Find("MainCamera"));
+            Assert.True(GameController.Instance.SkilTreeOpen);
+
+            Run(shell, "hold Mouse0 \"Kevlar Plates/Button\"", "wait 1", "release Mouse0");
+            Assert.Equal("Kevlar Plates", GameObject.Find("DescriptionCard").transform.Find("Title").GetComponent<TMPro.TMP_Text>().text);
+            Assert.False(Data(1).acquired);
+            Run(shell, "hold Mouse0 \"MK-I Gear/Button\"", "wait 0.3", "release Mouse0");
+            Assert.False(Data(0).acquired);
+            Run(shell, "hold Mouse0 \"MK-I Gear/Button\"", "wait 1", "release Mouse0");
+            Assert.True(Data(0).acquired && Data(1).unlocked);
+            Assert.Equal(150 - 50, ValueManager.Instance.GetValue(0));
+            Assert.Equal(11, soldier.GetUnitStat("damage"), 3);
+
+            Run(shell, "click Close");
+            Assert.NotNull(GameObject.Find("MainCamera"));
+            Assert.False(GameController.Instance.SkilTreeOpen);
+            Run(shell, "click BuildingTree", "hold Mouse0 \"Bedding/Button\"", "wait 1", "release Mouse0");
+            Assert.True(TierBuilding.Instance.Unlock[4]);
+            ValueManager.Instance.SetValue(0, 0);
+            Run(shell, "hold Mouse0 \"Workshop/Button\"", "wait 1.5", "release Mouse0");
+            Assert.False(TierBuilding.Instance.Unlock[1]);
+
+            // A timed skill takes effect once its timer has run out.
+            ValueManager.Instance.SetValue(1000, 1000);
+            StructLife life = Play.Field<StructLife>(UnitManager.nexus, "structLife");
+            Run(shell, "hold Mouse0 \"Power Core/Button\"", "wait 1.5", "release Mouse0", "wait 20");
+            Assert.Equal(1000, life.GetLife());
+            Run(shell, "wait 10");
+            Assert.Equal(1200, life.GetLife());
+        }
+
+        [Fact]
         public void TheEditorBuysAndRResetsAddsDragsAndLinksSkillsThatSWritesAndEditModeDeletes()
         {
             using (TempAssets assets = new TempAssets())
