@@ -342,7 +342,7 @@ namespace Host
             if (go.layer != 0) text.Append(" layer=").Append(go.layer);
             if (go.GetComponent<TMP_Text>() is TMP_Text label)
             {
-                text.Append(" text=\"").Append(label.text).Append('"');
+                text.Append(" text=\"").Append(Visible(label)).Append('"');
                 if (label.color != Color.white) text.Append(" color=").Append(label.color == Color.red ? "red" : label.color.ToString());
             }
             if (go.GetComponent<TMP_InputField>() is TMP_InputField field) text.Append(" input=\"").Append(field.text).Append('"');
@@ -352,6 +352,15 @@ namespace Host
             if (go.GetComponent<ParticleSystem>() is ParticleSystem particles && particles.isPlaying) text.Append(" playing");
             text.AppendLine();
             foreach (Transform child in go.transform) ShowTree(child.gameObject, depth + 1, text);
+        }
+
+        /// <summary>The part of a text on show: its page, up to its last visible character.</summary>
+        private static string Visible(TMP_Text label)
+        {
+            if (string.IsNullOrEmpty(label.text)) return label.text;
+            TMP_PageInfo page = label.textInfo.pageInfo[Math.Min(Math.Max(label.pageToDisplay, 1), label.textInfo.pageCount) - 1];
+            int end = Math.Min(label.maxVisibleCharacters, page.lastCharacterIndex + 1);
+            return end <= page.firstCharacterIndex ? "" : label.text.Substring(page.firstCharacterIndex, end - page.firstCharacterIndex);
         }
 
         private static string Get(string name, string path)

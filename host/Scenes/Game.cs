@@ -42,6 +42,7 @@ namespace Host
             Units(cam.GetComponent<Camera>(), selectionCanvas.GetComponent<Canvas>(), loading);
             SkillTreeManager(hud);
             FactionHud(hud);
+            DialogBox(hud);
             PauseMenu(hud, events);
         }
 

@@ -58,5 +58,17 @@ namespace Host
         }
 
         #endregion
+
+        /// <summary>The tutorial's dialog box: the speaker's name and the text, eighty characters
+        /// to a page.</summary>
+        private static void DialogBox(GameObject hud)
+        {
+            GameObject box = Make.Ui("DialogBox", hud.transform);
+            box.AddComponent<Image>();
+            Make.Text("DialogText", box.transform).charactersPerPage = 80;
+            GameObject name = Make.Ui("DialogNameBox", box.transform);
+            name.AddComponent<Image>();
+            Make.Text("DialogName", name.transform, "Operator");
+        }
     }
 }
