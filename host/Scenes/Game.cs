@@ -40,6 +40,7 @@ namespace Host
             Singletons(hud);
             GameObject loading = LoadingScreen();
             Units(cam.GetComponent<Camera>(), selectionCanvas.GetComponent<Canvas>(), loading);
+            UnitOrders(cam.GetComponent<Camera>(), selectionCanvas.transform);
             SkillTreeManager();
             FactionHud(hud);
             PauseMenu(hud, events);

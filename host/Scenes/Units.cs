@@ -85,6 +85,26 @@ namespace Host
             return go;
         }
 
+        /// <summary>The orders to the player's units: the drag box and its visual, the right click's
+        /// marker, and the ground under the whole map that the clicks meet (tagged "Ground", on the
+        /// floor layer; its top at y 0).</summary>
+        private static void UnitOrders(Camera cam, Transform canvas)
+        {
+            Vector2Int size = Object.FindObjectOfType<Grid>().GetGridSize();
+            GameObject ground = Make.Obj("Ground");
+            ground.tag = "Ground";
+            ground.layer = LayerMask.NameToLayer("Floor");
+            ground.transform.position = new Vector3((size.x - 1) * CellScale / 2f, -0.5f, (size.y - 1) * CellScale / 2f);
+            ground.AddComponent<BoxCollider>().size = new Vector3(size.x * CellScale, 1, size.y * CellScale);
+
+            GameObject box = Make.Ui("SelectionBox", canvas);
+            box.AddComponent<Image>();
+            Make.Add<Sandbox.Teldavik.Scripts.DrawBox>(Make.Obj("DrawBox"), ("BoxVisual", (RectTransform)box.transform), ("Cam", cam));
+            GameObject marker = Make.Obj("RightClick");
+            marker.SetActive(false);
+            Make.Add<UnitManager>(Make.Obj("UnitManager"), ("RightClick", marker));
+        }
+
         /// <summary>How every flock moves: toward its destination, away from its neighbours.</summary>
         private static FlockBehavior FlockBehavior()
         {
