@@ -40,13 +40,15 @@ public class Flock : MonoBehaviour
         for (int _index = 0; _index < agents.Count; _index++)
         {
             EntityAI _agent = agents[_index].GetComponent<EntityAI>();
+            // Workers are no EntityAI: their health is their WorkerAI's.
+            WorkerAI _worker = agents[_index].GetComponent<WorkerAI>();
 
             // Keys are built from the list index, so an agent's key changes whenever the list
             // order changes.
-            SaveSystem.AddObjectToSaveable(_agent.Health, AgentName + _index + "_Health");
-            SaveSystem.AddObjectToSaveable(_agent.HealthMax, AgentName + _index + "_HealthMax");
-            SaveSystem.AddObjectToSaveable(_agent.transform.position, AgentName + _index + "_Position");
-            SaveSystem.AddObjectToSaveable(_agent.transform.rotation.eulerAngles, AgentName + _index + "_Rotation");
+            SaveSystem.AddObjectToSaveable(_worker ? _worker.Health : _agent.Health, AgentName + _index + "_Health");
+            SaveSystem.AddObjectToSaveable(_worker ? _worker.HealthMax : _agent.HealthMax, AgentName + _index + "_HealthMax");
+            SaveSystem.AddObjectToSaveable(agents[_index].transform.position, AgentName + _index + "_Position");
+            SaveSystem.AddObjectToSaveable(agents[_index].transform.rotation.eulerAngles, AgentName + _index + "_Rotation");
         }
     }
 
@@ -61,8 +63,9 @@ public class Flock : MonoBehaviour
             Vector3 _rotation = SaveSystem.GetSaveable<Vector3>(AgentName + _index + "_Rotation");
             FlockAgent _newFlockAgent = InstantiateFlockAgent(AgentGo, _position, _rotation);
             // Overrides the health set in Awake, including any faction buff, with the saved
-            // values.
-            _newFlockAgent.GetComponent<EntityAI>().InitializeHealth(_health, _healthMax);
+            // values. A worker takes the saved health, and its maximum from it at Start.
+            if (_newFlockAgent.GetComponent<WorkerAI>()) _newFlockAgent.GetComponent<WorkerAI>().Health = _health;
+            else _newFlockAgent.GetComponent<EntityAI>().InitializeHealth(_health, _healthMax);
         }
     }
 
