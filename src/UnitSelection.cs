@@ -62,12 +62,8 @@ public class UnitSelection : MonoBehaviour
         // never ends.
         while (UnitsSelected.Count > 0)
         {
-            // Damage of 50000 is meant to kill any unit outright.
-            UnitsSelected[0].GetComponent<UnitAI>().Hurt(50000);
-            if (UnitsSelected[0].GetComponent<WorkerAI>())
-            {
-                UnitsSelected[0].GetComponent<WorkerAI>().Hurt(50000);
-            }
+            // Damage of 50000 is meant to kill any unit outright, worker or not.
+            UnitsSelected[0].GetComponent<Interfaces.IDamageable>().Hurt(50000);
         }
     }
 
@@ -188,8 +184,9 @@ public class UnitSelection : MonoBehaviour
                 UnitsSelected.Add(_unitToAdd);
                 _unitToAdd.GetComponent<Interfaces.ISelectable>().Select();
 
-                // The panel and UI id follow the first selected unit, not the one just added; ids
-                // 15 to 18 go with worker, soldier, healer and mecha.
+                // The panel, UI id and details follow the first selected unit, not the one just
+                // added; ids 15 to 18 go with worker, soldier, healer and mecha.
+                _unitToAdd = UnitsSelected[0];
                 if (UnitsSelected[0].GetComponent<WorkerAI>())
                 {
                     SelectManager.Instance.Select(true, "Worker");
@@ -302,6 +299,8 @@ public class UnitSelection : MonoBehaviour
         // Once the last unit is removed, the selection panel is closed.
         if (UnitsSelected.Count > 0)
         {
+            // The details shown are the first selected unit's, as the page is.
+            _unitToAdd = UnitsSelected[0];
             if (UnitsSelected[0].GetComponent<WorkerAI>())
             {
                 SelectManager.Instance.Select(true, "Worker");

@@ -170,6 +170,9 @@ public class WorkerAI : MonoBehaviour, Interfaces.ISelectable, Interfaces.IDamag
             //variables
             IsDead = true;
             UnitSelection.Instance.UnitAllyList.Remove(transform);
+            // A dead worker leading the selection closes its page, as a dead unit does.
+            if (UnitSelection.Instance.UnitsSelected.IndexOf(transform) == 0) SelectManager.Instance.Select(false);
+            UnitSelection.Instance.UnitsSelected.Remove(transform);
 
             //velocity
             flockAgent.AgentFlock.agents.Remove(flockAgent);
