@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// The selection panel: one page per kind of selection (the units by name, the rooms and traps
 /// by their SelectId name), the unit details (UnitSelectUI) and the trap details (Tower). While
 /// no room or trap type is being placed, a left click on a room or a trap selects it, and a left
-/// click elsewhere drops that selection.
+/// click elsewhere drops that selection and closes the panel.
 /// </summary>
 public class SelectManager : MonoBehaviour
 {
@@ -50,11 +50,12 @@ public class SelectManager : MonoBehaviour
         {
             SelectRoom(selectable);
         }
-        else if (GameController.Instance.CurrentSelection != null)
+        else
         {
             GameController.Instance.ClearSelectable();
-            // A click that selected units keeps their page open.
-            if (UnitSelection.Instance.UnitsSelected.Count == 0)
+            // UnitSelection updates after this: a click on a unit opens its page again, and a
+            // shift-click keeps the units selected, with their page.
+            if (!Input.GetKey(KeyCode.LeftShift) || UnitSelection.Instance.UnitsSelected.Count == 0)
             {
                 ActiveUI(null, 0);
                 Select(false);
