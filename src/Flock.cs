@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using Unity.Mathematics;
 using UnityEngine;
@@ -63,10 +64,18 @@ public class Flock : MonoBehaviour
             Vector3 _rotation = SaveSystem.GetSaveable<Vector3>(AgentName + _index + "_Rotation");
             FlockAgent _newFlockAgent = InstantiateFlockAgent(AgentGo, _position, _rotation);
             // Overrides the health set in Awake, including any faction buff, with the saved
-            // values. A worker takes the saved health, and its maximum from it at Start.
+            // values, once the unit has started: its Start multiplies its health by the upgrades,
+            // which the saved values already hold. A worker takes the saved health, and its
+            // maximum from it at Start.
             if (_newFlockAgent.GetComponent<WorkerAI>()) _newFlockAgent.GetComponent<WorkerAI>().Health = _health;
-            else _newFlockAgent.GetComponent<EntityAI>().InitializeHealth(_health, _healthMax);
+            else StartCoroutine(InitializeHealth(_newFlockAgent.GetComponent<EntityAI>(), _health, _healthMax));
         }
+    }
+
+    private IEnumerator InitializeHealth(EntityAI _agent, float _health, float _healthMax)
+    {
+        yield return null;
+        _agent.InitializeHealth(_health, _healthMax);
     }
 
     private void SetFactionStats()
