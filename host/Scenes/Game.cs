@@ -50,8 +50,8 @@ namespace Host
         #region Game state
 
         /// <summary>The persistent GameManager and Tutorial. Started here directly, the GameManager is
-        /// made as the menus leave it: awake and started in an earlier scene, a faction chosen and
-        /// the official waves loaded.</summary>
+        /// made as the menus leave it: awake and started in an earlier scene, a faction chosen, a
+        /// save name given and the official waves loaded.</summary>
         private static void GameState()
         {
             if (GameManager.Instance == null)
@@ -62,6 +62,7 @@ namespace Host
                 Runtime.Send(manager, "Start");
                 manager.Faction = StartFaction;
                 manager.ChangeFaction(StartFaction);
+                manager.SaveName = System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
                 // WaveManager is internal to the game's assembly.
                 typeof(GameManager).Assembly.GetType("WaveManager").GetMethod("LoadWavesFromTxtFile").Invoke(null, new object[] { StartWaves });
             }

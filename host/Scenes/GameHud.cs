@@ -59,16 +59,18 @@ namespace Host
 
         #endregion
 
-        /// <summary>The tutorial's dialog box: the speaker's name and the text, eighty characters
-        /// to a page.</summary>
+        /// <summary>The tutorial's dialog box, clear until a dialog fades it in: the speaker's name
+        /// and the text, eighty characters to a page.</summary>
         private static void DialogBox(GameObject hud)
         {
             GameObject box = Make.Ui("DialogBox", hud.transform);
-            box.AddComponent<Image>();
-            Make.Text("DialogText", box.transform).charactersPerPage = 80;
+            box.AddComponent<Image>().color = new Color(1, 1, 1, 0);
+            TextMeshProUGUI text = Make.Text("DialogText", box.transform);
+            text.charactersPerPage = 80;
+            text.alpha = 0;
             GameObject name = Make.Ui("DialogNameBox", box.transform);
-            name.AddComponent<Image>();
-            Make.Text("DialogName", name.transform, "Operator");
+            name.AddComponent<Image>().color = new Color(1, 1, 1, 0);
+            Make.Text("DialogName", name.transform, "Operator").alpha = 0;
         }
     }
 }
