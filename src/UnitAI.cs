@@ -113,8 +113,8 @@ public abstract class UnitAI : EntityAI, Interfaces.IMovable
             {
                 FlockAgent _flockAgent = ally.GetComponent<FlockAgent>();
                 // Compares against PreviousDestination because this unit's own Destination has
-                // already been cleared to zero on arrival.
-                if (_flockAgent.Destination == flockAgent.PreviousDestination)
+                // already been cleared to zero on arrival. Turrets are allies with no FlockAgent.
+                if (_flockAgent != null && _flockAgent.Destination == flockAgent.PreviousDestination)
                 {
                     _flockAgent.StopMove(false, false);
                 }
