@@ -180,6 +180,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AUnitArrivingNextToATurretStopsItsFlockAsAnywhere()
+        {
+            Shell shell = Play.Game();
+            foreach (int kind in new[] { 1, 7 }) TierBuilding.Instance.UnlockRoom(kind, true);
+            Play.PlaceRoom<Structure>(shell, "Workshop", 12, 15, 3);
+            shell.Execute("wait 1.1");
+            shell.Execute("click Minigun");
+            Play.Click(shell, 11, 14);
+            SoldierAI soldier = Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 10.2f, 14);
+            SoldierAI follower = Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 10, 14);
+            shell.Execute("frames 2");
+            soldier.Move(new Vector3(108, 0.5f, 140));
+            follower.Move(new Vector3(108, 0.5f, 140));
+            string output = shell.Execute("wait 2");
+            Assert.DoesNotContain("error", output);
+            Assert.Equal(Vector3.zero, follower.GetComponent<FlockAgent>().Destination);
+        }
+
+        [Fact]
         public void AnUnpoweredTurretStaysStill()
         {
             Shell shell = Play.Game();
