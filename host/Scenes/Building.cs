@@ -118,8 +118,8 @@ namespace Host
             return trapAssets = new[]
             {
                 Asset(1, "EMP", 1, 20, 40, 1f, AtkType.AOE, new[] { 60, 20 }),
-                Asset(2, "FlameThrower", 150, 15, 5, 0.3f, AtkType.Cone, new[] { 80, 20 }),
-                Asset(3, "Minigun", 200, 30, 8, 0.7f, AtkType.Single, new[] { 100, 30 }),
+                Asset(2, "FlameThrower", 150, 40, 5, 0.3f, AtkType.Cone, new[] { 80, 20 }),
+                Asset(3, "Minigun", 200, 50, 8, 0.7f, AtkType.Single, new[] { 100, 30 }),
             };
         }
 
@@ -130,8 +130,8 @@ namespace Host
             return trapPrefabs = new[]
             {
                 Make.Prefab(EmpMine),
-                Make.Prefab(() => Turret<FlameThrowerAI>("FlameThrower", 15, 5, 0.1f, 0.2f, AtkType.Cone, SoundsName.FlameThrowerLoop_Battle)),
-                Make.Prefab(() => Turret<MinigunAI>("Minigun", 30, 8, 0.2f, 0.5f, AtkType.Single, SoundsName.MinigunShoot_Battle)),
+                Make.Prefab(() => Turret<FlameThrowerAI>("FlameThrower", 40, 5, 0.1f, 0.2f, AtkType.Cone, SoundsName.FlameThrowerLoop_Battle)),
+                Make.Prefab(() => Turret<MinigunAI>("Minigun", 50, 8, 0.2f, 0.5f, AtkType.Single, SoundsName.MinigunShoot_Battle)),
             };
         }
 
@@ -146,7 +146,8 @@ namespace Host
             return go;
         }
 
-        /// <summary>A turret: its head turns to its target, its clip shoots and reloads as a unit's.</summary>
+        /// <summary>A turret: its head turns to its target, its clip shoots and reloads as a unit's.
+        /// Its range reaches the enemies that shoot its room from their own range.</summary>
         private static GameObject Turret<T>(string name, float range, float atk, float delay, float reload, AtkType type, SoundsName attack) where T : TrapAI
         {
             GameObject go = Make.Obj(name);

@@ -172,7 +172,7 @@ namespace Game.Tests
 
             Play.Click(shell, 11, 14);
             Assert.Equal("8", Text("TrapDetails", "Damage"));
-            Assert.Equal("300", Text("TrapDetails", "Range"));
+            Assert.Equal("500", Text("TrapDetails", "Range"));
             shell.Execute("click DeleteTrap");
             shell.Execute("wait 1.2");
             Assert.True(minigun == null);
