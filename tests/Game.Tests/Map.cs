@@ -10,16 +10,6 @@ namespace Game.Tests
     /// rooms saved and loaded back.</summary>
     public class Map
     {
-        /// <summary>The Game scene with its map streamed in.</summary>
-        private static Shell LoadedGame()
-        {
-            Shell shell = new Shell();
-            shell.Start("Game");
-            shell.Execute("frames 100");
-            Assert.False(Grid.Instance.canLoad);
-            return shell;
-        }
-
         /// <summary>Empties the game's save store (it outlives scenes and tests), as loading an empty
         /// save does.</summary>
         internal static void ClearSaves()
@@ -42,7 +32,7 @@ namespace Game.Tests
         [Fact]
         public void PowerReachesARoomThroughALinkedCorridorAndStopsAtAnUnpoweredOrDeadCell()
         {
-            LoadedGame();
+            Play.Game();
             Grid grid = Grid.Instance;
             // A branch off the corridor (x 10) at y 15, then a connector whose door (turned to the
             // west) faces the branch's end.
@@ -104,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void ARoomSavedAndLoadedBackKeepsItsKindCellRotationLifeAndExtract()
         {
-            Shell shell = LoadedGame();
+            Shell shell = Play.Game();
             GatherRoom room = Place(4, 15, 20, 1).GetComponent<GatherRoom>();
             room.SetBonus(15, 20, 1);
             room.SetExtract(Mineral.Crystaline);

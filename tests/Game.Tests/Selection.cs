@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,20 +9,10 @@ namespace Game.Tests
     /// <summary>Selecting and ordering the player's units (J12), in the Game scene.</summary>
     public class Selection
     {
-        private static Shell LoadedGame()
-        {
-            Shell shell = new Shell();
-            shell.Start("Game");
-            shell.Execute("frames 100");
-            Assert.False(Grid.Instance.canLoad);
-            return shell;
-        }
-
         /// <summary>A unit of the flock's own prefab at a world point.</summary>
         private static Transform Spawn(Flock flock, float x, float z)
         {
-            GameObject prefab = (GameObject)typeof(Flock).GetField("AgentGo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flock);
-            return flock.InstantiateFlockAgent(prefab, new Vector3(x, 0, z)).transform;
+            return flock.InstantiateFlockAgent(Play.Field<GameObject>(flock, "AgentGo"), new Vector3(x, 0, z)).transform;
         }
 
         /// <summary>The screen pixel above a world point, as "X Y".</summary>
@@ -40,7 +29,7 @@ namespace Game.Tests
         {
             using (new TempAssets())
             {
-                Shell shell = LoadedGame();
+                Shell shell = Play.Game();
                 UnitSelection units = UnitSelection.Instance;
                 Flock[] allies = { units.SoldierFlock, units.HealerFlock, units.MechaFlock, units.WorkerFlock };
                 for (int i = 0; i < allies.Length; i++) Spawn(allies[i], 90 + 10 * (i % 3), 120 + 10 * (i / 3));
@@ -98,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void ShiftClickTogglesThePanelFollowsTheFirstSelectedAndAnEmptyClickClears()
         {
-            Shell shell = LoadedGame();
+            Shell shell = Play.Game();
             UnitSelection units = UnitSelection.Instance;
             Transform soldier = Spawn(units.SoldierFlock, 90, 120), mecha = Spawn(units.MechaFlock, 110, 120), worker = Spawn(units.WorkerFlock, 100, 130);
             shell.Execute("frames 2");
