@@ -18,6 +18,11 @@ namespace Game.Tests
             return ValueManager.Instance.GetValue(0) - before;
         }
 
+        private static SkillTree_V2 Tree(string entity)
+        {
+            return GameObject.Find("SkillTreeManager").transform.Find(entity).GetComponent<SkillTree_V2>();
+        }
+
         [Fact]
         public void AClearedWaveSavesTheGameAndRestartingRebuildsItAsItWas()
         {
@@ -45,6 +50,7 @@ namespace Game.Tests
                 soldier.Hurt(30);
                 UpgradeHistory.SetEntityUpgrade(UpgradeHistory.EntityType.Soldier, new Vector4(0.2f, 0, 0, 0));
                 UpgradeHistory.SetEntityUpgrade(UpgradeHistory.EntityType.Minigun, new Vector4(0, 0.5f, 0, 0));
+                Tree("Soldier").FindSkill(0).GetData().acquired = true;
                 int yield = Yield(shell);
                 Assert.Equal(5, yield);
 
@@ -55,6 +61,7 @@ namespace Game.Tests
                 Vector3 soldierAt = soldier.transform.position;
                 (float, float) soldierLife = (soldier.Health, soldier.HealthMax);
                 string map = shell.Execute("map");
+                int[] tabs = (int[])GameController.Instance.GetBuildCurrentTab().Clone();
 
                 // Lost, then restarted from the save file.
                 UnitManager.nexus.Hurt(1000000);
@@ -66,6 +73,9 @@ namespace Game.Tests
                 Assert.Equal(map, shell.Execute("map"));
                 Assert.Equal(scrap, ValueManager.Instance.GetValue(0));
                 Assert.Equal("2 / 3", GameObject.Find("WaveCount").GetComponent<TMPro.TMP_Text>().text);
+                Assert.Equal(tabs, GameController.Instance.GetBuildCurrentTab());
+                Assert.True(TierBuilding.Instance.Unlock[7]);
+                Assert.True(Tree("Soldier").FindSkill(0).GetData().acquired);
                 Assert.Equal(Mineral.Scrap, Object.FindObjectOfType<GatherRoom>().GetExtract());
                 Assert.Equal(yield, Yield(shell));
                 MinigunAI minigun = Object.FindObjectOfType<MinigunAI>();
