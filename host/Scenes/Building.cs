@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -157,15 +155,11 @@ namespace Host
             GameObject anchor = Make.Obj("WeaponAnchor", head.transform);
             anchor.transform.localPosition = new Vector3(0, 2, 1);
             GameObject model = Make.Obj("Model", go.transform);
-            model.AddComponent<AnimatorEventHelper>();
-            Animator animator = model.AddComponent<Animator>();
-            animator.AddClipEvent("Attack", delay, "Shoot", delay + reload);
-            animator.AddClipEvent("Attack", delay + reload, "FinishShoot");
-            MeshRenderer body = Make.Obj("Body", go.transform).AddComponent<MeshRenderer>();
-            body.material = new Material((Shader)null) { name = name + "Material" };
-            GameObject bar = Make.Obj("HealthBar", go.transform);
-            Make.Add<HealthBar>(bar, ("fill", Make.Obj("Fill", bar.transform).AddComponent<Image>()));
-            GameObject shot = Make.Prefab(() => { GameObject bullet = Make.Obj(name + "Shot"); bullet.AddComponent<Projectile>(); return bullet; });
+            model.AddComponent<Animator>();
+            AttackClip(model, delay, reload);
+            MeshRenderer body = Body(go, name);
+            LifeBar(go);
+            GameObject shot = Shot(name);
             Make.Add<T>(go, ("CurrentSide", EntityAI.Side.Ally), ("DetectionRange", range), ("DelayBetweenRaycast", 0.25f), ("Health", 150f),
                 ("Atk", atk), ("AtkRange", range), ("AtkSpd", 1f), ("WeaponDelay", delay), ("WeaponReload", reload), ("DeathDelay", 1f),
                 ("Proj", shot), ("WeaponAnchor", anchor.transform), ("WallLayerMask", (LayerMask)(1 << LayerMask.NameToLayer("Walls"))),

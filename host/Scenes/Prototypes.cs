@@ -19,14 +19,15 @@ namespace Host
             return cam;
         }
 
-        /// <summary>The ground, its top at height 0.</summary>
-        private static GameObject Ground(int layer = 0)
+        /// <summary>The ground (tagged "Ground"), its top at height 0, around a point.</summary>
+        private static GameObject Ground(int layer = 0, Vector3 centre = default, float width = 200, float depth = 200)
         {
             GameObject ground = Make.Obj("Ground");
             ground.tag = "Ground";
             ground.layer = layer;
+            ground.transform.position = centre;
             BoxCollider box = ground.AddComponent<BoxCollider>();
-            box.size = new Vector3(200, 1, 200);
+            box.size = new Vector3(width, 1, depth);
             box.center = new Vector3(0, -0.5f, 0);
             return ground;
         }

@@ -43,10 +43,8 @@ namespace Host
             go.AddComponent<NavMeshAgent>();
             go.AddComponent<FlockAgent>();
             Make.Obj("Model", go.transform).AddComponent<Animator>();
-            GameObject body = Make.Obj("Body", go.transform);
-            body.AddComponent<MeshRenderer>().material = new Material((Shader)null) { name = name + "Material" };
-            GameObject bar = Make.Obj("HealthBar", go.transform);
-            Make.Add<HealthBar>(bar, ("fill", Make.Obj("Fill", bar.transform).AddComponent<Image>()));
+            Body(go, name);
+            LifeBar(go);
             GameObject selection = Make.Obj("Selection", go.transform);
             selection.SetActive(false);
             Make.Obj("Shadow", go.transform);
@@ -59,20 +57,47 @@ namespace Host
             float delay, float reload, SoundsName attack, SoundsName death) where T : UnitAI
         {
             GameObject go = UnitBody(name, layer);
-            Transform model = go.transform.Find("Model");
-            model.gameObject.AddComponent<AnimatorEventHelper>();
-            Animator animator = model.GetComponent<Animator>();
-            animator.AddClipEvent("Attack", delay, "Shoot", delay + reload);
-            animator.AddClipEvent("Attack", delay + reload, "FinishShoot");
+            AttackClip(go.transform.Find("Model").gameObject, delay, reload);
             GameObject anchor = Make.Obj("WeaponAnchor", go.transform);
             anchor.transform.localPosition = new Vector3(0, 1.5f, 0.5f);
-            GameObject shot = Make.Prefab(() => { GameObject bullet = Make.Obj(name + "Shot"); bullet.AddComponent<Projectile>(); return bullet; });
+            GameObject shot = Shot(name);
             T unit = Make.Add<T>(go, ("CurrentSide", side), ("DetectionRange", 40f), ("DelayBetweenRaycast", 0.5f), ("NotifyAlliesDistance", 15f),
                 ("Health", health), ("Atk", atk), ("AtkRange", range), ("AtkSpd", 1f), ("WeaponDelay", delay), ("WeaponReload", reload),
                 ("DeathDelay", 2f), ("SelectGo", go.transform.Find("Selection").gameObject), ("Proj", shot), ("WeaponAnchor", anchor.transform),
                 ("WallLayerMask", (LayerMask)(1 << LayerMask.NameToLayer("Walls"))), ("EntityRenderer", go.transform.Find("Body").GetComponent<Renderer>()),
                 ("Shadow", go.transform.Find("Shadow").gameObject), ("AttackSound", attack), ("DeathSound", death), ("UpdateTargetPosition", 0.5f));
             return go;
+        }
+
+        /// <summary>A renderer with its own material, as the dying dissolve needs.</summary>
+        private static MeshRenderer Body(GameObject go, string name)
+        {
+            MeshRenderer body = Make.Obj("Body", go.transform).AddComponent<MeshRenderer>();
+            body.material = new Material((Shader)null) { name = name + "Material" };
+            return body;
+        }
+
+        /// <summary>The life bar, kept active: the unit or turret finds it, then hides it.</summary>
+        private static void LifeBar(GameObject go)
+        {
+            GameObject bar = Make.Obj("HealthBar", go.transform);
+            Make.Add<HealthBar>(bar, ("fill", Make.Obj("Fill", bar.transform).AddComponent<Image>()));
+        }
+
+        /// <summary>The model's "Attack" clip: it shoots after the weapon's delay and finishes after
+        /// its reload, looping while the attack goes on; its events reach the AI above.</summary>
+        private static void AttackClip(GameObject model, float delay, float reload)
+        {
+            model.AddComponent<AnimatorEventHelper>();
+            Animator animator = model.GetComponent<Animator>();
+            animator.AddClipEvent("Attack", delay, "Shoot", delay + reload);
+            animator.AddClipEvent("Attack", delay + reload, "FinishShoot");
+        }
+
+        /// <summary>The prefab of a weapon's shot.</summary>
+        private static GameObject Shot(string name)
+        {
+            return Make.Prefab(() => { GameObject bullet = Make.Obj(name + "Shot"); bullet.AddComponent<Projectile>(); return bullet; });
         }
 
         /// <summary>The worker: no weapon, it repairs the rooms it stands in.</summary>
@@ -91,11 +116,8 @@ namespace Host
         private static void UnitOrders(Camera cam, Transform canvas)
         {
             Vector2Int size = Object.FindObjectOfType<Grid>().GetGridSize();
-            GameObject ground = Make.Obj("Ground");
-            ground.tag = "Ground";
-            ground.layer = LayerMask.NameToLayer("Floor");
-            ground.transform.position = new Vector3((size.x - 1) * CellScale / 2f, -0.5f, (size.y - 1) * CellScale / 2f);
-            ground.AddComponent<BoxCollider>().size = new Vector3(size.x * CellScale, 1, size.y * CellScale);
+            Ground(LayerMask.NameToLayer("Floor"), new Vector3((size.x - 1) * CellScale / 2f, 0, (size.y - 1) * CellScale / 2f),
+                size.x * CellScale, size.y * CellScale);
 
             GameObject box = Make.Ui("SelectionBox", canvas);
             box.AddComponent<Image>();
