@@ -47,20 +47,14 @@ namespace Game.Tests
             Play.Click(shell, 8, 15);
             shell.Execute("click ExtractScrap");
 
-            int Yield()
-            {
-                int before = ValueManager.Instance.GetValue(0);
-                for (int i = 0; i < 60 && ValueManager.Instance.GetValue(0) == before; i++) shell.Execute("frames 1");
-                return ValueManager.Instance.GetValue(0) - before;
-            }
             // 1 + 1.5 + 2, rounded up; the crystalline zone does not count for scrap.
-            Yield();
-            Assert.Equal(5, Yield());
+            Play.Yield(shell);
+            Assert.Equal(5, Play.Yield(shell));
             GameController.Instance.Upgrade(new[] { 2, 0 });
-            Assert.Equal(7, Yield());
+            Assert.Equal(7, Play.Yield(shell));
 
             Play.Power(8, 15, false);
-            Assert.Equal(0, Yield());
+            Assert.Equal(0, Play.Yield(shell));
         }
 
         [Fact]

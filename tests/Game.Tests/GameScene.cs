@@ -1,6 +1,5 @@
 using System.Linq;
 using Host;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,8 +9,6 @@ namespace Game.Tests
     /// <summary>The Game scene: its loading screen (J8) and a new map (J9).</summary>
     public class GameScene
     {
-        private static string Text(string name) { return GameObject.Find(name).GetComponent<TMP_Text>().text; }
-
         /// <summary>A new Game with the tutorial's fixed seed, streamed in; its map as printed.</summary>
         private static string TutorialMap(Shell shell)
         {
@@ -33,12 +30,12 @@ namespace Game.Tests
             Assert.Contains("Banner sprite=HeraBanner", screen);
 
             shell.Execute("frames 40");
-            int percent = int.Parse(Text("LoadingText").Split(' ')[0]);
+            int percent = int.Parse(Play.Text("LoadingText").Split(' ')[0]);
             Assert.InRange(percent, 1, 99);
 
             // The map is in long before, but the screen stays 10 s, then its "Out" animation plays.
             shell.Execute("wait 10");
-            Assert.Equal("100 %", Text("LoadingText"));
+            Assert.Equal("100 %", Play.Text("LoadingText"));
             Assert.False(GameManager.Instance.LoadingScreenFinished);
             shell.Execute("wait 1.5");
             Assert.True(GameManager.Instance.LoadingScreenFinished);
@@ -58,7 +55,7 @@ namespace Game.Tests
             shell.Execute("frames 90");
             Assert.False(Grid.Instance.canLoad);
             Assert.Equal(1f, Grid.Instance.GetProgressionLoading());
-            Assert.Equal("99 %", Text("LoadingText"));
+            Assert.Equal("99 %", Play.Text("LoadingText"));
             // Every cell but those a room covers besides its own has its object.
             int built = 0;
             for (int x = 0; x < size.x; x++)

@@ -86,6 +86,17 @@ namespace Game.Tests
             return flock.InstantiateFlockAgent(Field<GameObject>(flock, "AgentGo"), new Vector3(x * scale, 0, y * scale)).GetComponent<T>();
         }
 
+        /// <summary>The scrap one production tick adds (0 when none comes within 60 frames).</summary>
+        internal static int Yield(Shell shell)
+        {
+            int before = ValueManager.Instance.GetValue(0);
+            for (int i = 0; i < 60 && ValueManager.Instance.GetValue(0) == before; i++) shell.Execute("frames 1");
+            return ValueManager.Instance.GetValue(0) - before;
+        }
+
+        /// <summary>The text of an active object.</summary>
+        internal static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text; }
+
         /// <summary>A serialized private field, read, or set when a value is given.</summary>
         internal static T Field<T>(object target, string name, object value = null)
         {

@@ -10,14 +10,6 @@ namespace Game.Tests
     /// <summary>The autosave after a wave and the game it rebuilds (J19); the map file export.</summary>
     public class Saves
     {
-        /// <summary>A scrap yield of the gather room: the scrap one production tick adds.</summary>
-        private static int Yield(Shell shell)
-        {
-            int before = ValueManager.Instance.GetValue(0);
-            for (int i = 0; i < 60 && ValueManager.Instance.GetValue(0) == before; i++) shell.Execute("frames 1");
-            return ValueManager.Instance.GetValue(0) - before;
-        }
-
         private static SkillTree_V2 Tree(string entity)
         {
             return GameObject.Find("SkillTreeManager").transform.Find(entity).GetComponent<SkillTree_V2>();
@@ -51,7 +43,7 @@ namespace Game.Tests
                 UpgradeHistory.SetEntityUpgrade(UpgradeHistory.EntityType.Soldier, new Vector4(0.2f, 0, 0, 0));
                 UpgradeHistory.SetEntityUpgrade(UpgradeHistory.EntityType.Minigun, new Vector4(0, 0.5f, 0, 0));
                 Tree("Soldier").FindSkill(0).GetData().acquired = true;
-                int yield = Yield(shell);
+                int yield = Play.Yield(shell);
                 Assert.Equal(5, yield);
 
                 for (int i = 0; i < 20 && GameController.Instance.CurrentEnemyCount == 0; i++) shell.Execute("wait 0.5");
@@ -72,12 +64,12 @@ namespace Game.Tests
 
                 Assert.Equal(map, shell.Execute("map"));
                 Assert.Equal(scrap, ValueManager.Instance.GetValue(0));
-                Assert.Equal("2 / 3", GameObject.Find("WaveCount").GetComponent<TMPro.TMP_Text>().text);
+                Assert.Equal("2 / 3", Play.Text("WaveCount"));
                 Assert.Equal(tabs, GameController.Instance.GetBuildCurrentTab());
                 Assert.True(TierBuilding.Instance.Unlock[7]);
                 Assert.True(Tree("Soldier").FindSkill(0).GetData().acquired);
                 Assert.Equal(Mineral.Scrap, Object.FindObjectOfType<GatherRoom>().GetExtract());
-                Assert.Equal(yield, Yield(shell));
+                Assert.Equal(yield, Play.Yield(shell));
                 MinigunAI minigun = Object.FindObjectOfType<MinigunAI>();
                 Assert.Equal(150, minigun.Health);
                 Assert.Equal(12, minigun.GetTrapStat("damage"));

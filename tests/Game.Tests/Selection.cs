@@ -22,8 +22,6 @@ namespace Game.Tests
             return string.Format(CultureInfo.InvariantCulture, "{0} {1}", pixel.x, pixel.y);
         }
 
-        private static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text; }
-
         [Fact]
         public void FromASaveClicksAndADragSelectARightClickMovesOrAttacksAndDeleteKillsTheSelected()
         {
@@ -49,7 +47,7 @@ namespace Game.Tests
                 shell.Execute("mouse 0 " + At(soldier.position));
                 Assert.Equal(new[] { soldier }, units.UnitsSelected);
                 Assert.NotNull(GameObject.Find("Soldier"));
-                Assert.Equal(("10", "80", "2"), (Text("Damage"), Text("Range"), Text("Cooldown")));
+                Assert.Equal(("10", "80", "2"), (Play.Text("Damage"), Play.Text("Range"), Play.Text("Cooldown")));
                 Assert.Equal(100, GameObject.Find("Life").GetComponent<UnityEngine.UI.Slider>().value);
 
                 shell.Execute("drag 0 " + At(new Vector3(85, 0, 115)) + " " + At(new Vector3(115, 0, 125)));
@@ -99,7 +97,7 @@ namespace Game.Tests
             shell.Execute("mouse 0 " + At(mecha.position));
             Assert.Equal(new[] { soldier, worker, mecha }, units.UnitsSelected);
             Assert.NotNull(GameObject.Find("Soldier"));
-            Assert.Equal("10", Text("Damage"));
+            Assert.Equal("10", Play.Text("Damage"));
 
             shell.Execute("mouse 0 " + At(soldier.position));
             Assert.Equal(new[] { worker, mecha }, units.UnitsSelected);
@@ -107,7 +105,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UnitDetails"));
             shell.Execute("mouse 0 " + At(worker.position));
             Assert.Equal(new[] { mecha }, units.UnitsSelected);
-            Assert.Equal("30", Text("Damage"));
+            Assert.Equal("30", Play.Text("Damage"));
 
             // Shift held, a click on the ground keeps the selection; without, it clears it.
             shell.Execute("mouse 0 " + At(new Vector3(150, 0, 200)));

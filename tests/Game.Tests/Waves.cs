@@ -7,8 +7,6 @@ namespace Game.Tests
     /// <summary>The waves out of the portal (J10) and the enemies' assault (J11), in the Game scene.</summary>
     public class Waves
     {
-        private static string Text(string name) { return GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text; }
-
         [Fact]
         public void AWaveCountsDownOpensTheDoorSpawnsEachSplitIntoItsFlockAndTheNextWaitsForTheFieldToClear()
         {
@@ -18,7 +16,7 @@ namespace Game.Tests
             Shell shell = Play.Game(waves);
             UnitSelection units = UnitSelection.Instance;
             Animator door = Object.FindObjectOfType<Enter_Door>().transform.Find("PortalGate").GetComponent<Animator>();
-            Assert.Equal("1 / 2", Text("WaveCount"));
+            Assert.Equal("1 / 2", Play.Text("WaveCount"));
             Assert.False(door.GetBool("Open"));
 
             shell.Execute("wait 4");
@@ -34,11 +32,11 @@ namespace Game.Tests
 
             // The field must clear before the next wave's countdown.
             shell.Execute("wait 1");
-            Assert.Equal("1 / 2", Text("WaveCount"));
+            Assert.Equal("1 / 2", Play.Text("WaveCount"));
             shell.Execute("click DeleteEnemies");
             Assert.Equal(0, GameController.Instance.CurrentEnemyCount);
-            Assert.Equal("2 / 2", Text("WaveCount"));
-            Assert.Equal("0:30", Text("WaveTimer"));
+            Assert.Equal("2 / 2", Play.Text("WaveCount"));
+            Assert.Equal("0:30", Play.Text("WaveTimer"));
             Map.ClearSaves();
         }
 
