@@ -63,8 +63,6 @@ public class ChoiceController : MonoBehaviour
         Disable(); // Mise à false des bool faisant jouer des animations
         // The button's int must match the Factions enum order.
         GameManager.Instance.Faction = (Factions)i; // Récupère la faction avec l'int i
-        // ChangeFaction only overwrites the chosen faction's fields, so any values set by an
-        // earlier pick remain.
         GameManager.Instance.ChangeFaction(GameManager.Instance.Faction); // On change les stats en fonction de la faction de départ
 
         // On enlève les buttons du choix de faction

@@ -91,6 +91,18 @@ public class GameManager : MonoBehaviour
         loadingScreenFinished = false;
         saveName = string.Empty;
 
+        SetNeutralStats();
+
+        // The click effect is created under this persistent object, so it lives as long as it
+        // does and is not re-created per scene.
+        buttonClick = Instantiate(RefbuttonClick, transform);
+
+        isInSandboxMode = false;
+        saveNames = new List<string>();
+    }
+
+    private void SetNeutralStats()
+    {
         // All multipliers start at 1, meaning neutral, before any faction changes them.
         factionStats.Damage = 1;
         factionStats.FormationSpeed = 1;
@@ -109,13 +121,6 @@ public class GameManager : MonoBehaviour
         factionStats.ReparationSpeed = 1;
 
         factionStats.PopBonus = 1;
-
-        // The click effect is created under this persistent object, so it lives as long as it
-        // does and is not re-created per scene.
-        buttonClick = Instantiate(RefbuttonClick, transform);
-
-        isInSandboxMode = false;
-        saveNames = new List<string>();
     }
 
     /// <summary>
@@ -124,6 +129,7 @@ public class GameManager : MonoBehaviour
     /// <param name="_factions"></param>
     public void ChangeFaction(Factions _factions)
     {
+        SetNeutralStats();
         // Values below 1 lower and above 1 raise a stat, e.g. MARS Damage 1.10 adds 10%, and CERES
         // PopBonus 1.50 adds 50%.
         switch (_factions) // en fonction de l'enum donnée on choisit la faction

@@ -27,6 +27,7 @@ public class PlayMode : MonoBehaviour
         // the Game scene starts.
         GameManager.Instance.IsInTutorial = true;
         GameManager.Instance.Faction = Factions.MARS;
+        GameManager.Instance.ChangeFaction(Factions.MARS);
         WaveManager.LoadWavesFromTxtFile("Tutorial.txt");
         SoundsManager.Play(SoundsName.ButtonOnClick_UI);
         SceneManager.LoadScene("Game");

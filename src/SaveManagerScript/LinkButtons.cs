@@ -88,6 +88,7 @@ namespace SaveManagerScript
             SaveSystem.LoadFile(Resources.SelectedFile);
             GameManager.Instance.SaveName = Resources.SelectedFile;
             GameManager.Instance.Faction = SaveSystem.GetSaveable<Factions>("Faction");
+            GameManager.Instance.ChangeFaction(GameManager.Instance.Faction);
             SceneManager.LoadScene("Game");
         }
     }

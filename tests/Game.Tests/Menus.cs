@@ -79,7 +79,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EachFactionButtonShowsItsDescriptionAndAppliesItsStats()
+        public void EachFactionButtonShowsItsDescriptionAndAppliesItsOwnStatsAlone()
         {
             Shell shell = new Shell();
             shell.Start("Main Menu");
@@ -92,8 +92,9 @@ namespace Game.Tests
                 Assert.Contains("sprite=" + sprite + "Description", shell.Execute("show FactionDescription"));
                 shell.Execute("click Back");
             }
+            // The last pick, MARS, keeps none of the others' stats.
             FactionsStats stats = GameManager.Instance.FactionStats;
-            Assert.Equal((1.5f, 1.1f, 1.1f, 1.1f, 0.9f), (stats.PopBonus, stats.UnitHPBuff, stats.UnitSpeed, stats.Damage, stats.ResearchSpeed));
+            Assert.Equal((1f, 1f, 1f, 1.1f, 1f), (stats.PopBonus, stats.UnitHPBuff, stats.UnitSpeed, stats.Damage, stats.ResearchSpeed));
             Assert.Equal(Factions.NONE, GameManager.Instance.Faction);
         }
     
@@ -145,6 +146,7 @@ namespace Game.Tests
                 string run = shell.Execute("click Select") + shell.Execute("frames 100");
                 Assert.Equal("Game", shell.Execute("scene").Trim());
                 Assert.Equal((other, other == "RunA" ? Factions.MARS : Factions.ORION), (GameManager.Instance.SaveName, GameManager.Instance.Faction));
+                Assert.Equal(other == "RunA" ? (1.1f, 1f) : (1f, 1.1f), (GameManager.Instance.FactionStats.Damage, GameManager.Instance.FactionStats.RoomHPBuff));
                 Assert.False(GameManager.Instance.ReloadSave, run);
                 Assert.DoesNotContain("error", run);
             }

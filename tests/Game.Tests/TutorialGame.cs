@@ -16,6 +16,7 @@ namespace Game.Tests
             shell.Execute("click Play");
             shell.Execute("click Tutorial");
             Assert.Equal(Factions.MARS, GameManager.Instance.Faction);
+            Assert.Equal(1.1f, GameManager.Instance.FactionStats.Damage);
             Assert.Equal(WaveManager.GetWavesFromTxtFile("Tutorial.txt").Waves.Count, WaveManager.Data.Waves.Count);
             shell.Execute("wait 11");
             TMP_Text text = GameObject.Find("DialogText").GetComponent<TMP_Text>();
