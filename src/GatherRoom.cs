@@ -213,8 +213,10 @@ public class GatherRoom : Structure
     {
         extract = mineral;
         info.gameObject.GetComponent<InfoLogo>().SetExtractType();
-        // Every matching cell adds its value times the faction bonus rounded up; crystal cells
-        // count half, e.g. a crystal cell of value 3 with faction bonus 1.2 adds 1.5 * 2 = 3.
+        bonus = 1;
+        // From the neutral 1 that SetBonus starts from, every matching cell adds its value times
+        // the faction bonus rounded up; crystal cells count half, e.g. a crystal cell of value 3
+        // with faction bonus 1.2 adds 1.5 * 2 = 3.
         for (int i = 0; i < minerals.Length; i++)
         {
             if(extract == minerals[i])

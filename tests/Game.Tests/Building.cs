@@ -58,6 +58,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGatherRoomsBonusIsThatOfTheChosenMineralsCellsAloneInWhateverOrderTheButtonsAreClicked()
+        {
+            Shell shell = Play.Game();
+            Play.Deposit(8, 15, -1, 1, CellType.Scrap, 3);
+            Play.PlaceRoom<GatherRoom>(shell, "Gather", 8, 15, 1);
+            Play.Click(shell, 8, 15);
+            foreach (string button in new[] { "ExtractScrap", "ExtractCrystaline", "ExtractScrap", "ExtractScrap" }) shell.Execute("click " + button);
+            Play.Yield(shell);
+            Assert.Equal(4, Play.Yield(shell));
+        }
+
+        [Fact]
         public void QuartersAddTenPlacesEachWhileConnectedUpToTheCapAndLoseThemUntilReconnected()
         {
             Shell shell = Play.Game();
