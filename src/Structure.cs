@@ -45,6 +45,8 @@ public class Structure : RoomCollisionManager, Interfaces.IDamageable
         {
             Grid.Instance.SetIsDead(pos.x, pos.y, true);
             ElectricityManager.Instance.EditAliveGrid(pos.x, pos.y, true);
+            Grid.Instance.SetStateElectricity(pos.x, pos.y, false);
+            ElectricityManager.Instance.EditElecGrid(pos.x, pos.y, false);
             ElectricityManager.Instance.ConnectedRoom();
             // Attackers drop the dead room and look for another target.
             OnDestroyDamageable?.Invoke(this);

@@ -124,6 +124,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWorkerInsideRepairsARoomKilledByEnemiesWhichGetsItsPowerPlacesAndLightBack()
+        {
+            Shell shell = Play.Game();
+            TierBuilding.Instance.UnlockRoom(4, true);
+            HabitationRoom room = Play.PlaceRoom<HabitationRoom>(shell, "Quarters", 8, 15, 1);
+            Play.Click(shell, 8, 15);
+            shell.Execute("click BuildQuarters");
+            Play.Spawn<WorkerAI>(UnitSelection.Instance.WorkerFlock, 8, 15);
+            shell.Execute("frames 2");
+            room.Hurt(100000);
+            shell.Execute("frames 1");
+            Assert.Equal(0, UnitStorage.Instance.GetSize());
+            Assert.True(Shown("Light_3"));
+
+            shell.Execute("wait 11.5");
+            Assert.False(Grid.Instance.GetIsdead(8, 15));
+            Assert.True(Grid.Instance.GetConnectedRoom(8, 15));
+            Assert.Equal(10, UnitStorage.Instance.GetSize());
+            Assert.False(Shown("Light_3"));
+        }
+
+        [Fact]
         public void APowerOutageCutsOneRoomAMinuteAfterARoomDiedAndNeverTheSameRoomTwice()
         {
             Shell shell = Play.Game();
@@ -139,9 +161,9 @@ namespace Game.Tests
 
             rooms[0].Hurt(100000);
             shell.Execute("wait 61");
-            int cut = System.Array.FindAll(rooms, r => !Grid.Instance.GetStateElectricity(4, (int)r.transform.position.z / 10)).Length;
-            Assert.Equal(1, cut);
-            Assert.Single(EventManager.GetListOfRoomsInstantied().FindAll(r => r.hasAlreadyAnEvent));
+            // The dead room has no power either; the outage cuts one room, perhaps that one.
+            EventManager.RoomParam cut = Assert.Single(EventManager.GetListOfRoomsInstantied().FindAll(r => r.hasAlreadyAnEvent));
+            Assert.All(rooms, r => Assert.Equal(r != rooms[0] && (int)r.transform.position.z != (int)cut.pos.z, Grid.Instance.GetStateElectricity(4, (int)r.transform.position.z / 10)));
         }
 
         [Fact]
