@@ -578,7 +578,8 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
     public void UpgradeStats(float _health, float _atk, float _atkRange, float _atkSpeed)
     {
         // These are multipliers, not additions. For example, a factor of 1.2 on 100 Health gives
-        // 120. HealthMax is left as is.
+        // 120. HealthMax rises with it.
+        HealthMax *= _health;
         Health *= _health;
         Atk *= _atk;
         AtkRange *= _atkRange;

@@ -415,7 +415,7 @@ public class Skill_V2 : MonoBehaviour
             bonuses[(int)data.type] += data.bonusCoef / 100f;
             foreach (Transform t in UnitSelection.Instance.UnitAllyList)
             {
-                t.GetComponent<Interfaces.IStats>().UpgradeStats(bonuses.x, bonuses.y, bonuses.z, bonuses.w);
+                t.GetComponent<Interfaces.IStats>()?.UpgradeStats(bonuses.x, bonuses.y, bonuses.z, bonuses.w);
             }
             UpgradeHistory.SetEntityUpgrade(data.entityType, bonuses - Vector4.one);
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The skill tree editors: "SkillTree_V2" (J20) and the old "SkillTree" (J21).</summary>
+    /// <summary>The skill trees in the Game (J18) and their editors: "SkillTree_V2" (J20) and the old "SkillTree" (J21).</summary>
     public class SkillTrees
     {
         private static string Run(Shell shell, params string[] commands)
@@ -26,15 +26,22 @@ namespace Game.Tests
             return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
         }
 
-        [Fact]
-        public void AResearchRoomOpensATreeWhereAHeldSkillIsBoughtForItsEffectAndCloseReturnsToTheGame()
+        /// <summary>A research room's tree opened in a game where a soldier stands.</summary>
+        private static SoldierAI OpenTree(Shell shell, string tree)
         {
-            Shell shell = Play.Game();
             Play.PlaceRoom<Structure>(shell, "Research", 8, 15, 1);
             SoldierAI soldier = Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 3, 15);
             soldier.StopUnit();
             Play.Click(shell, 8, 15);
-            Run(shell, "click SoldierTree");
+            Run(shell, "click " + tree);
+            return soldier;
+        }
+
+        [Fact]
+        public void AResearchRoomOpensATreeWhereAHeldSkillIsBoughtForItsEffectAndCloseReturnsToTheGame()
+        {
+            Shell shell = Play.Game();
+            SoldierAI soldier = OpenTree(shell, "SoldierTree");
             Assert.Null(GameObject.Find("MainCamera"));
             Assert.True(GameController.Instance.SkilTreeOpen);
 
@@ -64,6 +71,27 @@ namespace Game.Tests
             Assert.Equal(1000, life.GetLife());
             Run(shell, "wait 10");
             Assert.Equal(1200, life.GetLife());
+        }
+
+        [Fact]
+        public void AUnitSkillBoughtWithAWorkerOnTheFieldUpgradesTheUnitsAndIsRecorded()
+        {
+            Shell shell = Play.Game();
+            Play.Spawn<WorkerAI>(UnitSelection.Instance.WorkerFlock, 3, 17);
+            SoldierAI soldier = OpenTree(shell, "SoldierTree");
+            Run(shell, "hold Mouse0 \"MK-I Gear/Button\"", "wait 1", "release Mouse0");
+            Assert.Equal(11, soldier.GetUnitStat("damage"), 3);
+            Assert.Equal(1.1f, UpgradeHistory.GetEntityUpgrade(UpgradeHistory.EntityType.Soldier).y, 3);
+        }
+
+        [Fact]
+        public void AHealthSkillRaisesALivingUnitsMaximumWithItsHealth()
+        {
+            Shell shell = Play.Game();
+            SoldierAI soldier = OpenTree(shell, "MechaTree");
+            Run(shell, "hold Mouse0 \"Hydraulic Legs/Button\"", "wait 1", "release Mouse0");
+            Assert.Equal(115, soldier.HealthMax, 3);
+            Assert.Equal(soldier.HealthMax, soldier.Health);
         }
 
         [Fact]
