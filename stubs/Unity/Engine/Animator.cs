@@ -2,7 +2,8 @@
 // controllers, states or clips; the host registers the clips' animation events instead
 // (AddClipEvent): when a bool goes true, or a trigger is set, the event's method is called on the
 // animator's object after its delay in scaled time × speed, again every clip length (the delay
-// unless given) while a bool stays true. A trigger is consumed at the animator's next update. Nothing moves; no floats or integers.
+// unless given) while a bool stays true. A trigger is consumed at the animator's next update.
+// Nothing moves; no floats or integers.
 using System;
 using System.Collections.Generic;
 
