@@ -358,9 +358,9 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
     protected bool CheckInRange(Vector3 _targetPos, ref float _closestTargetDist, float _enemyRadius,
         bool _checkWall = true)
     {
-        // Uses edge-to-edge spacing by adding both radii. With a centre distance of 8 and radii of
-        // 1 and 1.5, this gives 10.5.
-        float _dist = Vector3.Distance(transform.position, _targetPos) + capsuleCollider.radius + _enemyRadius;
+        // Uses edge-to-edge spacing by taking off both radii. With a centre distance of 8 and radii
+        // of 1 and 1.5, this gives 5.5.
+        float _dist = Vector3.Distance(transform.position, _targetPos) - capsuleCollider.radius - _enemyRadius;
         if (_dist < DetectionRange && _dist < _closestTargetDist)
         {
             // Only here, layers 20, 21 and 22 also block line of sight on top of WallLayerMask.
@@ -548,8 +548,9 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
                 {
                     if (CurrentState == State.Idle || CurrentState == State.AttackServer)
                     {
-                        // Switch to Attack state
-                        SwitchToAttack(_attacker);
+                        // Switch to Attack state, dropping the target and attack under way
+                        StopCoroutine(nameof(AttackEntity));
+                        Attack(_attacker);
 
                         // Notify friend in area
                         NotifyAllies(CurrentSide == Side.Ally ? UnitSelection.Instance.UnitAllyList : UnitSelection.Instance.UnitEnemyList);

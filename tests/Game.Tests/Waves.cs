@@ -90,5 +90,36 @@ namespace Game.Tests
             Assert.Equal(EntityAI.State.Attack, alien.StateMachine);
             Assert.Equal(seen.transform.position, alien.GetComponent<FlockAgent>().Destination);
         }
+
+        [Fact]
+        public void AnEnemySeesAUnitWhoseEdgeIsWithinItsDetectionRange()
+        {
+            Shell shell = Play.Game();
+            SoldierAI alien = Play.Spawn<SoldierAI>(UnitSelection.Instance.AlienFlock, 3, 15);
+            alien.StopUnit();
+            // 40.5 between centres, 39.5 between edges: the range is 40.
+            Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 7.05f, 15).StopUnit();
+            alien.ResumeUnit();
+            shell.Execute("wait 0.6");
+            Assert.Equal(EntityAI.State.Attack, alien.StateMachine);
+        }
+
+        [Fact]
+        public void AnEnemyHitWhileAttackingARoomGoesForItsAttackerAndKeepsAtItWhenTheRoomDies()
+        {
+            Shell shell = Play.Game();
+            Structure room = Play.PlaceRoom<Structure>(shell, "Gather", 8, 15, 1);
+            SoldierAI alien = Play.Spawn<SoldierAI>(UnitSelection.Instance.AlienFlock, 8, 12);
+            shell.Execute("wait 1");
+            Assert.Equal(EntityAI.State.AttackServer, alien.StateMachine);
+            SoldierAI soldier = Play.Spawn<SoldierAI>(UnitSelection.Instance.SoldierFlock, 8, 10);
+            soldier.StopUnit();
+
+            alien.Hurt(10, soldier, false, 0);
+            room.Hurt(100000);
+            shell.Execute("wait 5");
+            Assert.Equal(EntityAI.State.Attack, alien.StateMachine);
+            Assert.True(soldier.Health < 100);
+        }
     }
 }
