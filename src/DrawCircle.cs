@@ -14,6 +14,8 @@ public class DrawCircle : MonoBehaviour
     private float radius = 420f;
     private int x;
     private int y;
+    // Left Alt's choice, shown whenever no placement or selection decides.
+    private bool altShown;
 
     void Start()
     {
@@ -28,11 +30,11 @@ public class DrawCircle : MonoBehaviour
 
     void Update()
     {
-        // Left Alt toggles the circle only for a connected room, but the branches below set it
-        // again in the same frame.
+        // Left Alt toggles the circle only for a connected room; the branches below show it
+        // while placing or selecting, and Left Alt's choice otherwise.
         if(Input.GetKeyDown(KeyCode.LeftAlt) && Grid.Instance.GetConnectedRoom(x,y)==true)
         {
-            circle.SetActive(!circle.activeSelf);
+            altShown = !altShown;
         }
 
         // A room being placed shows every circle, while a trap being placed shows only the circles
@@ -47,7 +49,7 @@ public class DrawCircle : MonoBehaviour
         }
         else
         {
-            circle.SetActive(false);
+            circle.SetActive(altShown && Grid.Instance.GetConnectedRoom(x, y));
         }
     }
 

@@ -434,8 +434,8 @@ public class HabitationRoom : Structure
     }
 
     /// <summary>
-    /// Removes the highest built habitation and its 10 slots, then refreshes visuals. It does
-    /// nothing when none are built.
+    /// Removes the highest built habitation and its 10 slots (already gone while the room is
+    /// disconnected or dead), then refreshes visuals. It does nothing when none are built.
     /// </summary>
     public void DestructHabitation()
     {
@@ -443,7 +443,8 @@ public class HabitationRoom : Structure
         {
             habitationNumber--;
 
-            UnitStorage.Instance.EditStorageSize(false, 10);
+            if (electricity)
+                UnitStorage.Instance.EditStorageSize(false, 10);
 
             // Same per-slot visual rule as CreateHabitation, applied with the reduced count.
             for (int i = 0; i < roomsUI.Length; i++)
@@ -534,7 +535,7 @@ public class HabitationRoom : Structure
     /// </summary>
     private void OnDestroy()
     {
-        if (habitationNumber > 0)
+        if (habitationNumber > 0 && electricity)
         {
             UnitStorage.Instance.EditStorageSize(false, 10 * habitationNumber);
         }

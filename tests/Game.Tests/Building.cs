@@ -16,6 +16,11 @@ namespace Game.Tests
         {
             Shell shell = Play.Game();
             Assert.False(Shown("LinkAura"));
+            // Left Alt shows the base's range circle, and hides it again.
+            shell.Execute("key LeftAlt");
+            Assert.True(Shown("Circle"));
+            shell.Execute("key LeftAlt");
+            Assert.False(Shown("Circle"));
             shell.Execute("click Gather");
             Assert.True(Shown("LinkAura"));
             Assert.True(Shown("Circle"));
@@ -83,10 +88,13 @@ namespace Game.Tests
             Play.Power(8, 15, false);
             shell.Execute("click BuildQuarters");
             Assert.Equal(0, UnitStorage.Instance.GetSize());
+            shell.Execute("click DestroyQuarters");
+            Assert.Equal(0, UnitStorage.Instance.GetSize());
             Play.Power(8, 15, true);
             shell.Execute("frames 1");
-            Assert.Equal(20, UnitStorage.Instance.GetSize());
+            Assert.Equal(10, UnitStorage.Instance.GetSize());
 
+            shell.Execute("click BuildQuarters");
             shell.Execute("click DestroyQuarters");
             Assert.Equal(10, UnitStorage.Instance.GetSize());
             UnitStorage.Instance.EditStorageSize(true, 190);
