@@ -45,6 +45,12 @@ namespace SaveManagerScript
         /// </summary>
         public void Delete_Save()
         {
+            // Deleting the selected save clears the choice and hides the select button.
+            if (Resources.SelectedFile == gameObject.GetComponent<SaveResources>().SaveNumber.text)
+            {
+                Resources.SelectedFile = string.Empty;
+                Resources.SelectButton.SetActive(false);
+            }
             File.Delete(Application.streamingAssetsPath + Resources.Folder + gameObject.GetComponent<SaveResources>().SaveNumber.text + ".txt");
             // Rebuilds the list so the deleted entry disappears.
             FileManager.Open_SaveBrowser();

@@ -136,7 +136,13 @@ namespace Game.Tests
 
                 string first = GameObject.Find("File_0").GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
                 string other = first == "RunA" ? "RunB" : "RunA";
+                // Deleting the selected save takes the choice and the select button away.
+                shell.Execute("click " + first);
+                Assert.True(GameObject.Find("Select").activeSelf);
                 shell.Execute("click File_0/Delete");
+                SaveManagerScript.Resources resources = Object.FindObjectOfType<SaveManagerScript.Resources>();
+                Assert.Equal("", resources.SelectedFile);
+                Assert.False(resources.SelectButton.activeSelf);
                 Assert.False(File.Exists(assets.Path + "/Saves/Classic/" + first + ".txt"));
                 list = shell.Execute("show Content");
                 Assert.DoesNotContain(first, list);
