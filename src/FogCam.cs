@@ -39,12 +39,13 @@ public class FogCam : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Intermediate target for the two-pass blur, allocated and released every frame.
+        // Intermediate target for the two-pass blur, allocated, released and destroyed every frame.
         RenderTexture tempo = new RenderTexture(1024, 1024, 24);
         Graphics.Blit(fogCurrent, fogFound, fogUpdateMaterial);
         Graphics.Blit(fogFound, tempo, blurHMaterial);
         Graphics.Blit(tempo, fogFinal, blurVMaterial);
         tempo.Release();
+        Destroy(tempo);
 
     }
 }

@@ -124,8 +124,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         // In the closing branch the parameters are set before the gate is
                         // deactivated, and the order is the reverse of the opening branch.
                         gate[i].SetActive(false);
@@ -161,8 +161,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -195,8 +195,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -229,8 +229,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -273,8 +273,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -307,8 +307,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -341,8 +341,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -375,8 +375,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -419,8 +419,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -453,8 +453,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -487,8 +487,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -521,8 +521,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -564,8 +564,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -598,8 +598,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -632,8 +632,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -666,8 +666,8 @@ public class LinkRoomManager : MonoBehaviour
 
                     for (int i = 0; i < gate.Length; i++)
                     {
-                        gate[i].GetComponentInChildren<Animator>().SetBool("OpenDoor", false);
-                        gate[i].GetComponentInChildren<Animator>().SetBool("CloseDoor", true);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("OpenDoor", false);
+                        gate[i].GetComponentInChildren<Animator>(true).SetBool("CloseDoor", true);
                         gate[i].SetActive(false);
                     }
 
@@ -690,7 +690,7 @@ public class LinkRoomManager : MonoBehaviour
             if(gate[i].activeSelf)
                 gate[i].GetComponentInChildren<Animator>().SetTrigger("DirectOpen");
             else
-                gate[i].GetComponentInChildren<Animator>().SetTrigger("DirectClose");
+                gate[i].GetComponentInChildren<Animator>(true).SetTrigger("DirectClose");
         }
     }
 }

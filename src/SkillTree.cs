@@ -12,7 +12,8 @@ public class SkillTree : MonoBehaviour
     [SerializeField] private Camera cam;
     [SerializeField] private GameObject skillPrefab;
     private LoadSkills fileAccessor;
-    private Vector3 origin;
+    // Set here too, as LoadData may run before Start.
+    private Vector3 origin = new Vector3(0, 0, -50);
     public Vector3 Origin
     {
         get
@@ -23,7 +24,7 @@ public class SkillTree : MonoBehaviour
         {
         }
     }
-    private float witdh, height;
+    private float witdh = 200, height = 200;
     private List<GameObject> skillsGO;
     private List<SkillInfo> skillsInfo;
     public int id;
