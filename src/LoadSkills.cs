@@ -68,7 +68,7 @@ public class LoadSkills : MonoBehaviour
     public List<SkillInfo> ReadFiles(string entityName)
     {
         // Read File
-        StreamReader reader = new StreamReader(Application.streamingAssetsPath + "/" + entityName + "_Skills.txt");
+        using StreamReader reader = new StreamReader(Application.streamingAssetsPath + "/" + entityName + "_Skills.txt");
         SkillJSON read = JsonUtility.FromJson<SkillJSON>(reader.ReadToEnd());
         reader.Close();
 
@@ -88,7 +88,7 @@ public class LoadSkills : MonoBehaviour
     {
         // Emptied first because the writer below opens in append mode.
         File.WriteAllText(Application.streamingAssetsPath + "/" + name + "_Skills.txt", "");
-        StreamWriter writer = new StreamWriter(Application.streamingAssetsPath + "/" + name + "_Skills.txt", true);
+        using StreamWriter writer = new StreamWriter(Application.streamingAssetsPath + "/" + name + "_Skills.txt", true);
 
         SkillJSON skJSON = new SkillJSON();
         skJSON.skills = listSkill;

@@ -41,6 +41,11 @@ public class SkillTreeManager_V2 : MonoBehaviour
         skillFinished = -1;
         Skill_V2.skillAcquired += SkillTimerFinished;
     }
+
+    private void OnDestroy()
+    {
+        Skill_V2.skillAcquired -= SkillTimerFinished;
+    }
     private SkillJSON_V2 curData;
 
     public void LoadDataFromSave()
@@ -76,7 +81,7 @@ public class SkillTreeManager_V2 : MonoBehaviour
 
     SkillJSON_V2 Read()
     {
-        StreamReader inp_stm2 = new StreamReader(Application.streamingAssetsPath + "/SkillTreeBase.txt");
+        using StreamReader inp_stm2 = new StreamReader(Application.streamingAssetsPath + "/SkillTreeBase.txt");
         SkillJSON_V2 data = JsonUtility.FromJson<SkillJSON_V2>(inp_stm2.ReadToEnd());
 
         inp_stm2.Close();
@@ -87,7 +92,7 @@ public class SkillTreeManager_V2 : MonoBehaviour
         // Truncates first so a shorter JSON does not leave stale bytes from a longer previous
         // file.
         File.WriteAllText(Application.streamingAssetsPath + "/SkillTreeBase.txt", "");
-        StreamWriter outp_stm2 = new StreamWriter(Application.streamingAssetsPath + "/SkillTreeBase.txt");
+        using StreamWriter outp_stm2 = new StreamWriter(Application.streamingAssetsPath + "/SkillTreeBase.txt");
         outp_stm2.Write(JsonUtility.ToJson(data));
         outp_stm2.Close();
     }
@@ -176,10 +181,11 @@ public class SkillTreeManager_V2 : MonoBehaviour
     {
         SkillJSON_V2 data = new SkillJSON_V2();
 
-        // Walks child transforms rather than the dictionary, so every child must carry a
-        // SkillTree_V2.
+        // Walks child transforms rather than the dictionary, passing over those with no
+        // SkillTree_V2 (the camera).
         foreach (Transform go in transform)
         {
+            if (go.GetComponent<SkillTree_V2>() == null) continue;
             data.entityName.Add(go.name);
             TreeStruct ts = new TreeStruct();
 
@@ -190,8 +196,8 @@ public class SkillTreeManager_V2 : MonoBehaviour
             data.skills.Add(ts);
         }
 
-        // Stored under "SkillTrees", but LoadDataFromSave reads "SkillTree".
-        SaveSystem.AddObjectToSaveable(data, "SkillTrees");
+        // Stored under the key LoadDataFromSave reads.
+        SaveSystem.AddObjectToSaveable(data, "SkillTree");
     }
 
     private void Update()
@@ -207,7 +213,8 @@ public class SkillTreeManager_V2 : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name == "SkillTree_V2")
         {
-            if (Input.GetKeyDown(KeyCode.S))
+            // S and R act on the tree shown, so they wait for C.
+            if (Input.GetKeyDown(KeyCode.S) && FindActive().Value != null)
             {
                 SkillJSON_V2 data = Read();
                 if (data == null)
@@ -243,7 +250,7 @@ public class SkillTreeManager_V2 : MonoBehaviour
                 DisplayTree(entityName);
             }
 
-            if (Input.GetKeyDown(KeyCode.R))
+            if (Input.GetKeyDown(KeyCode.R) && FindActive().Value != null)
             {
                 FindActive().Value.GetComponent<SkillTree_V2>().ResetSkillState();
             }
