@@ -98,7 +98,8 @@ public class ChangeVolume : MonoBehaviour
                 // Input Field to Slider --> Cas BAB
                 case 1:
                     // The typed percent is divided by 100, e.g. "75" becomes 0.75; text that is
-                    // not a number throws in float.Parse.
+                    // not a number puts the slider's value back in the field.
+                    if (!float.TryParse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text, out _)) goto case 0;
                     selectedButton.transform.parent.GetChild(0).GetComponent<Slider>().value = float.Parse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100;
                     SoundsManager.SetVolume(vcaType, float.Parse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100);
                     break;

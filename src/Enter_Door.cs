@@ -233,8 +233,7 @@ public class Enter_Door : Structure, IScenariumable
                     WaveTimer.Instance.SetColor(0);
                     currentStep = WaveManager.Data.Waves[currentWave].Splits;
                     GameController.Instance.EnemyCount = currentStep.Count;
-                    // The spawn timer is not reloaded here; it was left at the last step's value
-                    // or at zero.
+                    spawnTimer = currentStep[0].Enemies[0].Timer;
                     stepTimer = currentStep[0].Timer;
                     hasClearedBluePrint = false;
 
@@ -300,7 +299,7 @@ public class Enter_Door : Structure, IScenariumable
             }
 
             // The door opens during the last 6 seconds of the countdown.
-            if (waveTimer <= 6 && !enterDoor.GetBool("Open"))
+            else if (waveTimer <= 6 && !enterDoor.GetBool("Open"))
             {
                 enterDoor.SetBool("Open", true);
             }
@@ -331,6 +330,7 @@ public class Enter_Door : Structure, IScenariumable
         WaveTimer.Instance.SetColor(0);
         currentStep = WaveManager.Data.Waves[currentWave].Splits;
         GameController.Instance.EnemyCount = currentStep.Count;
+        spawnTimer = currentStep[0].Enemies[0].Timer;
         stepTimer = currentStep[0].Timer;
         hasClearedBluePrint = false;
         hasWaveBegun = false;

@@ -128,7 +128,7 @@ public class GridGeneration : MonoBehaviour
 
                 // When the hit cell differs from the current cell on both axes, the walk moves one
                 // cell along a single axis, and it checks x before y.
-                if ((int)pos.x != start.x/10 && (int)pos.y != start.z/scaleRoom)
+                if ((int)pos.x != start.x/scaleRoom && (int)pos.y != start.z/scaleRoom)
                 {
                     if(pos.x+1 < size && pos.x > (start.x/scaleRoom) )
                     {
@@ -137,7 +137,7 @@ public class GridGeneration : MonoBehaviour
                             grid[((int)start.x / scaleRoom) + 1, (int)start.z / scaleRoom].type = CellTypeGeneration.Path;
                         }
                         start = new Vector3(start.x+scaleRoom,0,start.z);
-                        way = startPos - new Vector3((start.x/scaleRoom)+1, 0, start.z/scaleRoom);
+                        way = startPos - new Vector3(start.x/scaleRoom, 0, start.z/scaleRoom);
                     }
                     else if(pos.x-1 > 0 && pos.x < (start.x/scaleRoom))
                     {
@@ -146,7 +146,7 @@ public class GridGeneration : MonoBehaviour
                             grid[((int)start.x / scaleRoom) - 1, (int)start.z / scaleRoom].type = CellTypeGeneration.Path;
                         }
                         start = new Vector3(start.x - scaleRoom, 0, start.z);
-                        way = startPos - new Vector3((start.x / scaleRoom) - 1, 0, start.z / scaleRoom);
+                        way = startPos - new Vector3(start.x / scaleRoom, 0, start.z / scaleRoom);
                     }
                     else if (pos.y+1 < size && pos.y > (start.z/scaleRoom))
                     {
@@ -155,7 +155,7 @@ public class GridGeneration : MonoBehaviour
                             grid[((int)start.x / scaleRoom), (int)start.z / scaleRoom + 1].type = CellTypeGeneration.Path;
                         }
                         start = new Vector3(start.x, 0, start.z + scaleRoom);
-                        way = startPos - new Vector3(start.x / scaleRoom, 0, (start.z / scaleRoom) + 1);
+                        way = startPos - new Vector3(start.x / scaleRoom, 0, start.z / scaleRoom);
                     }
                     else if (pos.y - 1 > 0 && pos.y < (start.z / scaleRoom))
                     {
@@ -164,7 +164,7 @@ public class GridGeneration : MonoBehaviour
                             grid[((int)start.x / scaleRoom), (int)start.z / scaleRoom - 1].type = CellTypeGeneration.Path;
                         }
                         start = new Vector3(start.x, 0, start.z - scaleRoom);
-                        way = startPos - new Vector3(start.x / scaleRoom, 0, (start.z / scaleRoom) - 1);
+                        way = startPos - new Vector3(start.x / scaleRoom, 0, start.z / scaleRoom);
                     }
                 }
                 else if (hit.transform.name != "Start" && hit.transform.name != "Portal")
@@ -176,7 +176,7 @@ public class GridGeneration : MonoBehaviour
                     if(hit.transform != null) 
                     {
                         // The next direction points from the hit cell toward the start cell.
-                        way = startPos - hit.transform.gameObject.transform.position/10;
+                        way = startPos - hit.transform.gameObject.transform.position/scaleRoom;
                         start = hit.transform.gameObject.transform.position;
                     }
                     else if(hit.transform == null || hit.transform.name=="Start")

@@ -64,18 +64,19 @@ public class HealerAI : UnitAI
         {
             // The name check skips the healer itself.
             if (t == null || name == t.name) continue;
+            float chosenDistance = distanceLaunch;
             if (CheckInRange(t.transform.position, ref distanceLaunch, t.GetComponent<ISize>().GetEntityRadius(), true))
             {
                 UnitAI unitAI = t.GetComponent<UnitAI>();
-                // Only a living, wounded unit becomes the target. Otherwise distanceLaunch is
-                // reset so later units in the list can still be chosen.
+                // Only a living, wounded unit becomes the target. Otherwise distanceLaunch goes
+                // back to the chosen target's, so only a nearer wounded unit can replace it.
                 if (unitAI != null && unitAI.Health > 0 && unitAI.Health < unitAI.HealthMax)
                 {
                     target = unitAI.GetComponent<Interfaces.IDamageable>();
                 }
                 else
                 {
-                    distanceLaunch = Mathf.Infinity;
+                    distanceLaunch = chosenDistance;
                 }
             }
         }

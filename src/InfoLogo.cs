@@ -150,8 +150,8 @@ public class InfoLogo : MonoBehaviour
     }
 
     /// <summary>
-    /// Queues _value icons, picked at random from those not already live, each 0.3 s apart (0, 0.3,
-    /// 0.6 ...) and placed at a random integer offset from -5 to 5 on every axis.
+    /// Queues _value icons, picked at random from those not already live or queued, each 0.3 s
+    /// apart (0, 0.3, 0.6 ...) and placed at a random integer offset from -5 to 5 on every axis.
     /// </summary>
     public void ActionRoom(int _value)
     {
@@ -167,6 +167,7 @@ public class InfoLogo : MonoBehaviour
                     dispo = false;
                 }
             }
+            if (valueExtractSpawn.Contains(actionRoom[i])) dispo = false;
             if(dispo)
             {
                 actionRoomAvailable.Add(actionRoom[i]); 

@@ -35,8 +35,9 @@ public class SettingsMenuManager : MonoBehaviour
             }
             else
             {
-                // On refusal only the UI selection is cleared, so the current page stays open.
+                // On refusal the UI selection is cleared, and the keybinds page stays open.
                 eventSystem.SetSelectedGameObject(null);
+                MenuManager.Instance.MenuSettingsState = "Keybinds";
             }
             
         }

@@ -93,9 +93,9 @@ public class Skill_V2 : MonoBehaviour
             // Counts down every frame while the timer is visible; TimerUpdate covers the time this
             // object spends inactive, when Update does not run.
             data.timer -= Time.deltaTime;
-            // Integer minutes then seconds from the float remainder; e.g. 125.4s gives "2 : 5",
-            // with seconds unpadded and "F0" rounding, so 59.6s shows "0 : 60".
-            timerText.text = ((int)data.timer / 60).ToString("F0") + " : " + (data.timer % 60).ToString("F0");
+            // Whole minutes then whole seconds; e.g. 125.4s gives "2 : 5", with seconds unpadded,
+            // and 59.6s shows "0 : 59".
+            timerText.text = ((int)data.timer / 60).ToString("F0") + " : " + ((int)data.timer % 60).ToString("F0");
             illuFill.fillAmount = 1 - (data.timer / data.timerMax);
             // Completion is deferred here for timed skills: unlockables, effects and icon are
             // applied only after the timer runs out, and buying is re-enabled globally.
@@ -521,9 +521,9 @@ public class Skill_V2 : MonoBehaviour
                 backFillI.fillAmount = EaseInQuad(t);
                 SetLinksFill(1);
 
-                // Converts the fill fraction to an angle starting at the top, e.g. 0.25 fill
+                // Converts the fill fraction to an angle starting at the bottom, e.g. 0.25 fill
                 // places the effect at the right edge of a circle of radius 100.
-                var a = backFillI.fillAmount * 360 * Mathf.Deg2Rad - 90;
+                var a = (backFillI.fillAmount * 360 - 90) * Mathf.Deg2Rad;
 
                 backFX.position = transform.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 100;
                 illustration.localScale = Vector3.one + new Vector3(0.25f, 0.25f, 0) * EaseInQuad(t);

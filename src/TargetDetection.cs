@@ -53,11 +53,11 @@ public class TargetDetection : MonoBehaviour
                     { 
                         defense.AddTarget(other.gameObject);
                         other.gameObject.GetComponent<EnemiesEntity>().AddIsTarget(defense.gameObject);
-                        // Return after adding so the removal branch below is skipped.
+                        // Return after adding so the removal below is skipped.
                         return;
                     }
                 }
-                else
+                // A wall, another enemy in front or a dead one: the enemy is dropped.
                 {
                     defense.DeleteTarget(other.gameObject);
                     other.gameObject.GetComponent<EnemiesEntity>().DeleteIsTarget(defense.gameObject);

@@ -60,7 +60,7 @@ public class TargetRange : MonoBehaviour
                         }
                     }
                 }
-                else
+                // Blocked, hidden behind another defense or dead: the defense is dropped.
                 {
                     enemy.DeleteTarget(other.gameObject);
                     other.gameObject.GetComponent<Defense>().DeleteIsTarget(enemy.gameObject);

@@ -166,7 +166,7 @@ public abstract class TrapAI : EntityAI
         if (CurrentState == State.Attack)
         {
             // The attack delay counts down first, then the reload. After both run out, each
-            // restarts at half its value, so later cycles read about half of cooldownMax.
+            // restarts at its full value, so every cycle reads cooldownMax.
             cooldownDelay -= Time.deltaTime;
             if (cooldownDelay <= 0)
             {
@@ -175,8 +175,8 @@ public abstract class TrapAI : EntityAI
                 if (cooldownReload <= 0)
                 {
                     cooldownReload = 0;
-                    cooldownReload = (WeaponReload) / 2;
-                    cooldownDelay = (WeaponDelay) / 2;
+                    cooldownReload = WeaponReload;
+                    cooldownDelay = WeaponDelay;
                 }
             }
         }

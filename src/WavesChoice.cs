@@ -55,7 +55,8 @@ public class WavesChoice : MonoBehaviour
         if (Input.GetMouseButtonDown(0) && SelectedWave != null && waveOpened && Waves.Contains(SelectedWave.GetComponent<Button>()))
         {
             string fileName = SelectedWave.GetComponentInChildren<TextMeshProUGUI>().text + ".txt";
-            // Each further press on the same button adds another listener.
+            // A further press on the same button replaces the listener.
+            SelectedWave.GetComponent<Button>().onClick.RemoveAllListeners();
             SelectedWave.GetComponent<Button>().onClick.AddListener(() => { LoadWaves(fileName); });
         }
     }
