@@ -12,7 +12,7 @@ public class SkillTree : MonoBehaviour
     [SerializeField] private Camera cam;
     [SerializeField] private GameObject skillPrefab;
     private LoadSkills fileAccessor;
-    // Set here too, as LoadData may run before Start.
+    // Set here, as LoadData may run before Start.
     private Vector3 origin = new Vector3(0, 0, -50);
     public Vector3 Origin
     {
@@ -24,6 +24,7 @@ public class SkillTree : MonoBehaviour
         {
         }
     }
+    // Layout spacing: each depth sits 200 units higher and siblings are 200 apart.
     private float witdh = 200, height = 200;
     private List<GameObject> skillsGO;
     private List<SkillInfo> skillsInfo;
@@ -32,10 +33,6 @@ public class SkillTree : MonoBehaviour
     void Start()
     {
         fileAccessor = transform.parent.GetComponent<LoadSkills>();
-        // Layout spacing: each depth sits 200 units higher and siblings are 200 apart.
-        origin = new Vector3(0, 0, -50);
-        witdh = 200;
-        height = 200;
     }
 
     #region Methods
