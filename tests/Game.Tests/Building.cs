@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Building (J13), gathering (J14), quarters (J15), room life (J16) and traps (J17).</summary>
+    /// <summary>Building, gathering, quarters, room life and traps.</summary>
     public class Building
     {
         private static bool Shown(string name) { return GameObject.Find(name) != null; }

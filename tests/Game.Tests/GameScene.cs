@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The Game scene: its loading screen (J8) and a new map (J9).</summary>
+    /// <summary>The Game scene: its loading screen and a new map.</summary>
     public class GameScene
     {
         /// <summary>A new Game with the tutorial's fixed seed, streamed in; its map as printed.</summary>

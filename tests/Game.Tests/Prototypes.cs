@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The four prototype scenes (J22), each run as a player would.</summary>
+    /// <summary>The four prototype scenes, each run as a player would.</summary>
     public class Prototypes
     {
         /// <summary>Runs frames until the projectile in flight is gone: it was last seen within one

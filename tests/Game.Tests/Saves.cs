@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The autosave after a wave and the game it rebuilds (J19); the map file export.</summary>
+    /// <summary>The autosave after a wave and the game it rebuilds; the map file export.</summary>
     public class Saves
     {
         private static SkillTree_V2 Tree(string entity)

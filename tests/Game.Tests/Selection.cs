@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Selecting and ordering the player's units (J12), in the Game scene.</summary>
+    /// <summary>Selecting and ordering the player's units, in the Game scene.</summary>
     public class Selection
     {
         /// <summary>A unit of the flock's own prefab at a world point.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The skill trees in the Game (J18) and their editors: "SkillTree_V2" (J20) and the old "SkillTree" (J21).</summary>
+    /// <summary>The skill trees in the Game and their editors: "SkillTree_V2" and the old "SkillTree".</summary>
     public class SkillTrees
     {
         private static string Run(Shell shell, params string[] commands)

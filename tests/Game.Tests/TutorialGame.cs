@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The tutorial (J2): its dialogs, then its waves.</summary>
+    /// <summary>The tutorial: its dialogs, then its waves.</summary>
     public class TutorialGame
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The waves out of the portal (J10) and the enemies' assault (J11), in the Game scene.</summary>
+    /// <summary>The waves out of the portal and the enemies' assault, in the Game scene.</summary>
     public class Waves
     {
         [Fact]
