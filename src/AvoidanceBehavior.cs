@@ -28,11 +28,11 @@ public class AvoidanceBehavior : FlockBehavior
                 continue;
             }
 
-            Vector3 _agentPosition = _item.transform.position;
+            Vector3 _neighborPosition = _item.transform.position;
 
             // Pushes only when the linecast hits something closer than NeighborRadius. The hit may
             // be any collider along the line, not the neighbour itself.
-            if (!Physics.Linecast(_agent.transform.position, _agentPosition, out RaycastHit _hit) ||
+            if (!Physics.Linecast(_agent.transform.position, _neighborPosition, out RaycastHit _hit) ||
                 !(_hit.distance < _flock.NeighborRadius))
             {
                 continue;
@@ -40,7 +40,7 @@ public class AvoidanceBehavior : FlockBehavior
 
             _nAvoid++;
             // The push is horizontal only. The y difference is dropped.
-            _avoidanceMove += new Vector3(_agent.transform.position.x - _agentPosition.x, 0, _agent.transform.position.z - _agentPosition.z);
+            _avoidanceMove += new Vector3(_agent.transform.position.x - _neighborPosition.x, 0, _agent.transform.position.z - _neighborPosition.z);
         }
 
         if (_nAvoid > 0)

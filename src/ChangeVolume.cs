@@ -57,33 +57,33 @@ public class ChangeVolume : MonoBehaviour
     /// </summary>
     public void ChangeVolumes(int index)
     {
-        GameObject selectedButton = EventSystem.current.currentSelectedGameObject;
+        GameObject selectedControl = EventSystem.current.currentSelectedGameObject;
 
         // Buttons are skipped, so only a slider or input field that is currently selected drives
         // the change.
-        if(selectedButton != null && selectedButton.GetComponent<Button>() == null)
+        if(selectedControl != null && selectedControl.GetComponent<Button>() == null)
         {
-            effectName = selectedButton.name;
+            effectName = selectedControl.name;
 
             // Throws if the parent's name does not match a VCAType member.
-            VCAType vcaType = (VCAType)System.Enum.Parse(typeof(VCAType), selectedButton.transform.parent.transform.name);
+            VCAType vcaType = (VCAType)System.Enum.Parse(typeof(VCAType), selectedControl.transform.parent.transform.name);
 
             switch (effectName)
             {
                 case "GlobalSlider":
-                    selectedButton.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("GlobalChanging");
+                    selectedControl.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("GlobalChanging");
                     break;
 
                 case "BGMSlider":
-                    selectedButton.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("BGMChanging");
+                    selectedControl.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("BGMChanging");
                     break;
 
                 case "VFXSlider":
-                    selectedButton.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("VFXChanging");
+                    selectedControl.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("VFXChanging");
                     break;
 
                 case "SFXSlider":
-                    selectedButton.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("SFXChanging");
+                    selectedControl.transform.parent.GetChild(2).GetComponent<Animator>().SetTrigger("SFXChanging");
                     break;
             }
 
@@ -91,17 +91,17 @@ public class ChangeVolume : MonoBehaviour
             {
                 // Slider to Input Field --> Cas ABA
                 case 0:
-                    selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text = Mathf.RoundToInt(selectedButton.transform.parent.GetChild(0).GetComponent<Slider>().value * 100).ToString();
-                    SoundsManager.SetVolume(vcaType, selectedButton.transform.parent.GetChild(0).GetComponent<Slider>().value);
+                    selectedControl.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text = Mathf.RoundToInt(selectedControl.transform.parent.GetChild(0).GetComponent<Slider>().value * 100).ToString();
+                    SoundsManager.SetVolume(vcaType, selectedControl.transform.parent.GetChild(0).GetComponent<Slider>().value);
                     break;
 
                 // Input Field to Slider --> Cas BAB
                 case 1:
                     // The typed percent is divided by 100, e.g. "75" becomes 0.75; text that is
                     // not a number puts the slider's value back in the field.
-                    if (!float.TryParse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text, out _)) goto case 0;
-                    selectedButton.transform.parent.GetChild(0).GetComponent<Slider>().value = float.Parse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100;
-                    SoundsManager.SetVolume(vcaType, float.Parse(selectedButton.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100);
+                    if (!float.TryParse(selectedControl.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text, out _)) goto case 0;
+                    selectedControl.transform.parent.GetChild(0).GetComponent<Slider>().value = float.Parse(selectedControl.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100;
+                    SoundsManager.SetVolume(vcaType, float.Parse(selectedControl.transform.parent.GetChild(1).GetComponent<TMP_InputField>().text) / 100);
                     break;
             }
         }

@@ -40,12 +40,12 @@ public class Defense : MonoBehaviour
     /// </summary>
     public void AddTarget(GameObject _gO)
     {
-        bool position = true;
+        bool isNew = true;
         for(int i = 0; i < targetList.Count; i++)
         {
-            if (targetList[i] == _gO) position = false;
+            if (targetList[i] == _gO) isNew = false;
         }
-        if (position) targetList.Add(_gO);
+        if (isNew) targetList.Add(_gO);
     }
     public void DeleteTarget(GameObject _gO)
     {
@@ -56,12 +56,12 @@ public class Defense : MonoBehaviour
     }
     public void AddIsTarget(GameObject _gO)
     {
-        bool position = true;
+        bool isNew = true;
         for (int i = 0; i < isTargets.Count; i++)
         {
-            if (isTargets[i] == _gO) position = false;
+            if (isTargets[i] == _gO) isNew = false;
         }
-        if (position) isTargets.Add(_gO);
+        if (isNew) isTargets.Add(_gO);
     }
     public void DeleteIsTarget(GameObject _gO)
     {

@@ -22,7 +22,7 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
     protected static readonly int AttackAnim = Animator.StringToHash("Attack");
     protected static readonly int StunAnim = Animator.StringToHash("Stun");
     private static readonly int DeathAnim = Animator.StringToHash("Dead");
-    protected static readonly int State1 = Shader.PropertyToID("_State");
+    protected static readonly int StateProperty = Shader.PropertyToID("_State");
 
     [Header("AI")] [SerializeField] protected State CurrentState;
 
@@ -322,7 +322,7 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
             // Increases by one per second after death. It drives the dissolve shader's _State
             // until DestroyEntity removes the object after DeathDelay.
             dissolveValue += Time.deltaTime;
-            entityMaterial.SetFloat(State1, dissolveValue);
+            entityMaterial.SetFloat(StateProperty, dissolveValue);
         }
     }
 
@@ -440,7 +440,7 @@ public abstract class EntityAI : MonoBehaviour, ISelectable, IDamageable, IAttac
 
 
             // Check if checked unit is not this script's GameObject, within the distance, and if no walls are blocking the mutual detection
-            if (!(gameObject == _ally.gameObject) && 
+            if (gameObject != _ally.gameObject && 
                 _dist < NotifyAlliesDistance + capsuleCollider.radius + _ally.GetComponent<ISize>().GetEntityRadius() &&
                 !Physics.Linecast(transform.position, _ally.position, out _, WallLayerMask) &&
                 !_ally.GetComponent<HealerAI>()

@@ -64,10 +64,10 @@ public static class EventManager
         // Needs more than RoomsRequired rooms without an event, so at least four.
         if(RoomParams.Count > RoomsRequired)
         {
-            List<RoomParam> temp = RoomParams.Where(n => Grid.Instance.GetIsdead(Mathf.CeilToInt(n.pos.x/Grid.Instance.GetGridScale()), Mathf.CeilToInt(n.pos.z/ Grid.Instance.GetGridScale()))).ToList();
+            List<RoomParam> roomsOnDeadCells = RoomParams.Where(n => Grid.Instance.GetIsdead(Mathf.CeilToInt(n.pos.x/Grid.Instance.GetGridScale()), Mathf.CeilToInt(n.pos.z/ Grid.Instance.GetGridScale()))).ToList();
             // Fires only when at least one free room is on a dead grid cell and 60 seconds have
             // built up. The timer grows only while those conditions fail.
-            if (temp.Count > 0 && timerStartEvent >= 60f)
+            if (roomsOnDeadCells.Count > 0 && timerStartEvent >= 60f)
             {
                 // The room is picked from all free rooms, not only those on dead cells.
                 int chooseRandomRoomParam = Random.Range(0,RoomParams.Count);
@@ -82,10 +82,10 @@ public static class EventManager
                     ElectricityManager.Instance.EditElecGrid(roomPositionX, roomPositionZ, false);
                     ElectricityManager.Instance.ConnectedRoom();
                     // Marks the room so it is never picked for another event.
-                    RoomParam roomTemp = RoomParams[chooseRandomRoomParam];
-                    roomTemp.hasAlreadyAnEvent = true;
-                    int index = RoomsInstantied.FindIndex(n => n.idRoom == roomTemp.idRoom && n.pos == roomTemp.pos);
-                    RoomsInstantied[index] = roomTemp;
+                    RoomParam chosenRoom = RoomParams[chooseRandomRoomParam];
+                    chosenRoom.hasAlreadyAnEvent = true;
+                    int index = RoomsInstantied.FindIndex(n => n.idRoom == chosenRoom.idRoom && n.pos == chosenRoom.pos);
+                    RoomsInstantied[index] = chosenRoom;
                 }
                 timerStartEvent = 0;
             }

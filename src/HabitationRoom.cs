@@ -555,9 +555,9 @@ public class HabitationRoom : Structure
     /// Restores the habitation count from a save and rebuilds the visuals. UnitStorage is not
     /// touched here.
     /// </summary>
-    public void LoadFromFile(int _value_1)
+    public void LoadFromFile(int _habitationNumber)
     {
-        habitationNumber = _value_1;
+        habitationNumber = _habitationNumber;
         // A count above roomsUI.Length simply shows every slot built, and zero or less shows every
         // slot empty.
         for (int i = 0; i < roomsUI.Length; i++)

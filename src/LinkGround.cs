@@ -92,43 +92,43 @@ public class LinkGround : MonoBehaviour
     /// <summary>
     /// Rules for linkType 0, which tests the north (0,1) and west (-1,0) neighbours.
     /// </summary>
-    private void Link_0(int _groundType)
+    private void Link_0(int _partIndex)
     {
-        switch (_groundType)
+        switch (_partIndex)
         {
             // Part 0 takes one of four materials depending on which of its two neighbours is
             // linked: only one, the other, both, or neither.
             case 0:
                 if(LinkPossible(0, 1) && !LinkPossible(-1, 0))
-                    SW(_groundType, 1);
+                    SW(_partIndex, 1);
                 else if (LinkPossible(-1, 0) && !LinkPossible(0, 1))
-                    SW(_groundType, 2);
+                    SW(_partIndex, 2);
                 else if (LinkPossible(0, 1) && LinkPossible(-1, 0))
-                    SW(_groundType, 10);
+                    SW(_partIndex, 10);
                 else
-                    SW(_groundType, 5);
+                    SW(_partIndex, 5);
                 break;
             case 1:
                 if (LinkPossible(0, 1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else
-                    SW(_groundType, 2);
+                    SW(_partIndex, 2);
                 break;
             case 2:
                 if (LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 1);
+                    SW(_partIndex, 1);
                 break;
             case 3:
                 // Part 3 gives vertical links priority over horizontal ones, then a fallback when
                 // no neighbour is linked.
                 if (LinkPossible(0, 1) || LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else if (LinkPossible(1, 0) || LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 9);
+                    SW(_partIndex, 9);
                 break;
             default:
                 break;
@@ -138,39 +138,39 @@ public class LinkGround : MonoBehaviour
     /// <summary>
     /// Rules for linkType 1, mirroring linkType 0 with east (1,0) in place of west.
     /// </summary>
-    private void Link_1(int _groundType)
+    private void Link_1(int _partIndex)
     {
-        switch (_groundType)
+        switch (_partIndex)
         {
             case 0:
                 if (LinkPossible(0, 1) && !LinkPossible(1, 0))
-                    SW(_groundType, 0);
+                    SW(_partIndex, 0);
                 else if (LinkPossible(1, 0) && !LinkPossible(0, 1))
-                    SW(_groundType, 2);
+                    SW(_partIndex, 2);
                 else if (LinkPossible(0, 1) && LinkPossible(1, 0))
-                    SW(_groundType, 11);
+                    SW(_partIndex, 11);
                 else
-                    SW(_groundType, 4);
+                    SW(_partIndex, 4);
                 break;
             case 1:
                 if (LinkPossible(0, 1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else
-                    SW(_groundType, 2);
+                    SW(_partIndex, 2);
                 break;
             case 2:
                 if (LinkPossible(1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 0);
+                    SW(_partIndex, 0);
                 break;
             case 3:
                 if (LinkPossible(0, 1) || LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else if (LinkPossible(1, 0) || LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 8);
+                    SW(_partIndex, 8);
                 break;
             default:
                 break;
@@ -180,39 +180,39 @@ public class LinkGround : MonoBehaviour
     /// <summary>
     /// Rules for linkType 2, using south (0,-1) and west (-1,0).
     /// </summary>
-    private void Link_2(int _groundType)
+    private void Link_2(int _partIndex)
     {
-        switch (_groundType)
+        switch (_partIndex)
         {
             case 0:
                 if (LinkPossible(0, -1) && !LinkPossible(-1, 0))
-                    SW(_groundType, 1);
+                    SW(_partIndex, 1);
                 else if (LinkPossible(-1, 0) && !LinkPossible(0, -1))
-                    SW(_groundType, 3);
+                    SW(_partIndex, 3);
                 else if (LinkPossible(0, -1) && LinkPossible(-1, 0))
-                    SW(_groundType, 8);
+                    SW(_partIndex, 8);
                 else
-                    SW(_groundType, 7);
+                    SW(_partIndex, 7);
                 break;
             case 1:
                 if (LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else
-                    SW(_groundType, 3);
+                    SW(_partIndex, 3);
                 break;
             case 2:
                 if (LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 1);
+                    SW(_partIndex, 1);
                 break;
             case 3:
                 if (LinkPossible(0, 1) || LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else if (LinkPossible(1, 0) || LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 11);
+                    SW(_partIndex, 11);
                 break;
             default:
                 break;
@@ -222,39 +222,39 @@ public class LinkGround : MonoBehaviour
     /// <summary>
     /// Rules for linkType 3, using south (0,-1) and east (1,0).
     /// </summary>
-    private void Link_3(int _groundType)
+    private void Link_3(int _partIndex)
     {
-        switch (_groundType)
+        switch (_partIndex)
         {
             case 0:
                 if (LinkPossible(0, -1) && !LinkPossible(1, 0))
-                    SW(_groundType, 0);
+                    SW(_partIndex, 0);
                 else if (LinkPossible(1, 0) && !LinkPossible(0, -1))
-                    SW(_groundType, 3);
+                    SW(_partIndex, 3);
                 else if (LinkPossible(0, -1) && LinkPossible(1, 0))
-                    SW(_groundType, 9);
+                    SW(_partIndex, 9);
                 else
-                    SW(_groundType, 6);
+                    SW(_partIndex, 6);
                 break;
             case 1:
                 if (LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else
-                    SW(_groundType, 3);
+                    SW(_partIndex, 3);
                 break;
             case 2:
                 if (LinkPossible(1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 0);
+                    SW(_partIndex, 0);
                 break;
             case 3:
                 if (LinkPossible(0, 1) || LinkPossible(0, -1))
-                    SW(_groundType, 14);
+                    SW(_partIndex, 14);
                 else if (LinkPossible(1, 0) || LinkPossible(-1, 0))
-                    SW(_groundType, 12);
+                    SW(_partIndex, 12);
                 else
-                    SW(_groundType, 10);
+                    SW(_partIndex, 10);
                 break;
             default:
                 break;

@@ -10,10 +10,6 @@ public class LinkRoomManager : MonoBehaviour
 
     //  Pos for relase
     public int x, y;
-    /// <summary>
-    /// The names do not tell which room cell x and y hold, so they are recomputed from the
-    /// transform on every update.
-    /// </summary>
     private int secX, secY;
 
     //  PAD 
@@ -69,10 +65,10 @@ public class LinkRoomManager : MonoBehaviour
         y = Mathf.CeilToInt(posY);
 
         //  Pad Rotation - secureValue
-        int value = Grid.Instance.GetRotationCell(padX, padY);
+        int rotation = Grid.Instance.GetRotationCell(padX, padY);
 
         // Rotation values outside 0 to 3 leave doors, gates and aura exactly as they were.
-        switch (value)
+        switch (rotation)
         {
             case 0: LinkType_0(); break;
             case 1: LinkType_1(); break;

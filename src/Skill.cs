@@ -240,14 +240,14 @@ public class Skill : MonoBehaviour
         {
             // Components start at 1 and only the component for info.type gets the percentage
             // added, so the other stats are multiplied by 1.
-            Vector4 vec4 = Vector4.one;
-            vec4[(int)info.type] += info.percentage;
+            Vector4 multipliers = Vector4.one;
+            multipliers[(int)info.type] += info.percentage;
 
             foreach (Transform unit in UnitSelection.Instance.UnitAllyList) {
-                unit.GetComponent<Interfaces.IStats>().UpgradeStats(vec4.x, vec4.y, vec4.z, vec4.w);
+                unit.GetComponent<Interfaces.IStats>().UpgradeStats(multipliers.x, multipliers.y, multipliers.z, multipliers.w);
             }
             // The history stores just the increase, with the base 1 subtracted back out.
-            UpgradeHistory.SetEntityUpgrade(info.entityType, vec4 - Vector4.one);
+            UpgradeHistory.SetEntityUpgrade(info.entityType, multipliers - Vector4.one);
         }
     }
     #region SetColor

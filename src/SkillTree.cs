@@ -96,10 +96,10 @@ public class SkillTree : MonoBehaviour
         // For each dependencies we call recursively the CreateTree
         foreach (int id in info.dependencies)
         {
-            SkillInfo temp = FindSkillInfo(id);
+            SkillInfo dependency = FindSkillInfo(id);
             // Depth is derived from the parent while building, not trusted from the file.
-            temp.depth = info.depth + 1; /*Increment the depth of the dependencies*/
-            CreateTree(temp, master);
+            dependency.depth = info.depth + 1; /*Increment the depth of the dependencies*/
+            CreateTree(dependency, master);
         }
     }
 
@@ -113,20 +113,20 @@ public class SkillTree : MonoBehaviour
                 skillsGO.RemoveAt(i);
             }
         }
-        List<GameObject> tmpList = new List<GameObject>();
+        List<GameObject> levelSkills = new List<GameObject>();
         int targetDepth = 0;
         // Nodes are laid out by depth level, stopping at the first empty level, so levels must be
         // contiguous from 0.
         do
         {
-            tmpList = this.skillsGO.FindAll(x => x.GetComponent<Skill>().info.depth == targetDepth);
+            levelSkills = this.skillsGO.FindAll(x => x.GetComponent<Skill>().info.depth == targetDepth);
             targetDepth++;
             int index = 0;
-            foreach (GameObject go in tmpList)
+            foreach (GameObject go in levelSkills)
             {
                 Skill component = go.transform.GetComponent<Skill>();
                 // Centres each row: with 3 nodes, middleX is 400 and x runs -200, 0, 200.
-                float middleX = (tmpList.Count - 1) * witdh;
+                float middleX = (levelSkills.Count - 1) * witdh;
                 go.transform.position = origin + new Vector3(-middleX / 2 + witdh * index, component.info.depth * height, 0);
                 if (component.info.requirements.Count > 0)
                 {
@@ -159,7 +159,7 @@ public class SkillTree : MonoBehaviour
                 }
                 index++;
             }
-        } while (tmpList.Count > 0);
+        } while (levelSkills.Count > 0);
         
         bool needOneMoreCheck = false;
         // Bubble pass over siblings: higher depths move ahead of lower ones, so deeper nodes come
@@ -174,8 +174,8 @@ public class SkillTree : MonoBehaviour
                 if (transform.GetChild(i).GetComponent<Skill>().info.depth <
                     transform.GetChild(i + 1).GetComponent<Skill>().info.depth)
                 {
-                    int tmp = transform.GetChild(i).GetSiblingIndex();
-                    transform.GetChild(i).SetSiblingIndex(tmp + 1);
+                    int siblingIndex = transform.GetChild(i).GetSiblingIndex();
+                    transform.GetChild(i).SetSiblingIndex(siblingIndex + 1);
                     needOneMoreCheck = true;
                 }
             }

@@ -81,10 +81,10 @@ public class SkillTreeManager_V2 : MonoBehaviour
 
     SkillJSON_V2 Read()
     {
-        using StreamReader inp_stm2 = new StreamReader(Application.streamingAssetsPath + "/SkillTreeBase.txt");
-        SkillJSON_V2 data = JsonUtility.FromJson<SkillJSON_V2>(inp_stm2.ReadToEnd());
+        using StreamReader reader = new StreamReader(Application.streamingAssetsPath + "/SkillTreeBase.txt");
+        SkillJSON_V2 data = JsonUtility.FromJson<SkillJSON_V2>(reader.ReadToEnd());
 
-        inp_stm2.Close();
+        reader.Close();
         return data;
     }
     void Write(SkillJSON_V2 data)
@@ -92,9 +92,9 @@ public class SkillTreeManager_V2 : MonoBehaviour
         // Truncates first so a shorter JSON does not leave stale bytes from a longer previous
         // file.
         File.WriteAllText(Application.streamingAssetsPath + "/SkillTreeBase.txt", "");
-        using StreamWriter outp_stm2 = new StreamWriter(Application.streamingAssetsPath + "/SkillTreeBase.txt");
-        outp_stm2.Write(JsonUtility.ToJson(data));
-        outp_stm2.Close();
+        using StreamWriter writer = new StreamWriter(Application.streamingAssetsPath + "/SkillTreeBase.txt");
+        writer.Write(JsonUtility.ToJson(data));
+        writer.Close();
     }
 
     public void DisplayTree(string entityName)
@@ -183,13 +183,13 @@ public class SkillTreeManager_V2 : MonoBehaviour
 
         // Walks child transforms rather than the dictionary, passing over those with no
         // SkillTree_V2 (the camera).
-        foreach (Transform go in transform)
+        foreach (Transform child in transform)
         {
-            if (go.GetComponent<SkillTree_V2>() == null) continue;
-            data.entityName.Add(go.name);
+            if (child.GetComponent<SkillTree_V2>() == null) continue;
+            data.entityName.Add(child.name);
             TreeStruct ts = new TreeStruct();
 
-            foreach (Skill_V2 s in go.GetComponent<SkillTree_V2>().Skills)
+            foreach (Skill_V2 s in child.GetComponent<SkillTree_V2>().Skills)
             {
                 ts.tree.Add(s.GetData());
             }

@@ -69,8 +69,8 @@ public class SkillTree_V2 : MonoBehaviour
 
         // Needs the manager as parent, which SkillTreeManager_V2.Load sets before calling this.
         closeButton.onClick.AddListener(transform.parent.GetComponent<SkillTreeManager_V2>().CloseTree);
-        CloseSkillTree csta = closeButton.transform.GetComponent<CloseSkillTree>();
-        GameObject[] goComp = new GameObject[]
+        CloseSkillTree closeSkillTree = closeButton.transform.GetComponent<CloseSkillTree>();
+        GameObject[] gameUi = new GameObject[]
         {
             GameObject.Find("MainCamera"),
             GameObject.Find("MiniMapCam"),
@@ -78,7 +78,7 @@ public class SkillTree_V2 : MonoBehaviour
             GameObject.Find("Canvas"),
             GameObject.Find("CanvasSelection")
         };
-        csta.SetData(goComp, transform.parent.GetComponent<SkillTreeManager_V2>());
+        closeSkillTree.SetData(gameUi, transform.parent.GetComponent<SkillTreeManager_V2>());
 
         title.text = gameObject.name;
     }
@@ -167,12 +167,12 @@ public class SkillTree_V2 : MonoBehaviour
         queue.Enqueue(skills.Find(x => x.GetData().depth == 0));
         do
         {
-            Skill_V2 temp = queue.Dequeue();
+            Skill_V2 current = queue.Dequeue();
             // The order in which skills move to first sibling sets their draw order.
-            temp.transform.SetAsFirstSibling();
-            foreach (int i in temp.GetData().unlockables)
+            current.transform.SetAsFirstSibling();
+            foreach (int i in current.GetData().unlockables)
             {
-                if (FindSkill(i).GetData().depth == temp.GetData().depth + 1) queue.Enqueue(FindSkill(i));
+                if (FindSkill(i).GetData().depth == current.GetData().depth + 1) queue.Enqueue(FindSkill(i));
             }
         } while (queue.Count > 0);
     }

@@ -213,8 +213,8 @@ public static class SoundsManager
     /// </summary>
     internal static Dictionary<string, string> ReadSettings(string sectionName)
     {
-        Dictionary<string, string> volumes = new Dictionary<string, string>();
-        if (!File.Exists(SettingsPath)) return volumes;
+        Dictionary<string, string> values = new Dictionary<string, string>();
+        if (!File.Exists(SettingsPath)) return values;
 
         string section = string.Empty;
         foreach (string line in File.ReadAllLines(SettingsPath))
@@ -227,10 +227,10 @@ public static class SoundsManager
             }
             else if (section == sectionName && separator > 0)
             {
-                volumes[text.Substring(0, separator).Trim()] = text.Substring(separator + 1).Trim();
+                values[text.Substring(0, separator).Trim()] = text.Substring(separator + 1).Trim();
             }
         }
-        return volumes;
+        return values;
     }
 
     /// <summary>

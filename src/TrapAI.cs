@@ -67,12 +67,12 @@ public abstract class TrapAI : EntityAI
             {
                 // While dead, the dissolve value is pushed every frame to both materials to play
                 // the dissolve effect.
-                skinnedMaterial.SetFloat(State1, dissolveValue);
+                skinnedMaterial.SetFloat(StateProperty, dissolveValue);
             }
             
             if (skinnedMaterial1 != null)
             {
-                skinnedMaterial1.SetFloat(State1, dissolveValue);
+                skinnedMaterial1.SetFloat(StateProperty, dissolveValue);
             }
         }
         

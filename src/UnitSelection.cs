@@ -86,70 +86,70 @@ public class UnitSelection : MonoBehaviour
     {
         // Matching units are copied to a separate list first, because deaths may change
         // UnitEnemyList while it is being walked.
-        List<Transform> ats = new List<Transform>();
+        List<Transform> toKill = new List<Transform>();
         for (int i = 0; i < UnitEnemyList.Count; i++)
         {
             if (UnitEnemyList[i].GetComponent<UnitAI>().StateMachine == EntityAI.State.AttackServer)
             {
-                ats.Add(UnitEnemyList[i]);
+                toKill.Add(UnitEnemyList[i]);
             }
         }
-        while (ats.Count > 0)
+        while (toKill.Count > 0)
         {
-            ats[0].GetComponent<UnitAI>().Hurt(50000);
+            toKill[0].GetComponent<UnitAI>().Hurt(50000);
             // Each entry is removed by hand, so the loop ends even if Hurt does not kill.
-            ats.RemoveAt(0);
+            toKill.RemoveAt(0);
         }
     }
 
     public void DeleteEnemySoldier()
     {
-        List<Transform> ats = new List<Transform>();
+        List<Transform> toKill = new List<Transform>();
         for (int i = 0; i < UnitEnemyList.Count; i++)
         {
             if (UnitEnemyList[i].GetComponent<SoldierAI>())
             {
-                ats.Add(UnitEnemyList[i]);
+                toKill.Add(UnitEnemyList[i]);
             }
         }
-        while (ats.Count > 0)
+        while (toKill.Count > 0)
         {
-            ats[0].GetComponent<UnitAI>().Hurt(50000);
-            ats.RemoveAt(0);
+            toKill[0].GetComponent<UnitAI>().Hurt(50000);
+            toKill.RemoveAt(0);
         }
     }
 
     public void DeleteEnemyHealer()
     {
-        List<Transform> ats = new List<Transform>();
+        List<Transform> toKill = new List<Transform>();
         for (int i = 0; i < UnitEnemyList.Count; i++)
         {
             if (UnitEnemyList[i].GetComponent<HealerAI>())
             {
-                ats.Add(UnitEnemyList[i]);
+                toKill.Add(UnitEnemyList[i]);
             }
         }
-        while (ats.Count > 0)
+        while (toKill.Count > 0)
         {
-            ats[0].GetComponent<UnitAI>().Hurt(50000);
-            ats.RemoveAt(0);
+            toKill[0].GetComponent<UnitAI>().Hurt(50000);
+            toKill.RemoveAt(0);
         }
     }
 
     public void DeleteEnemyMecha()
     {
-        List<Transform> ats = new List<Transform>();
+        List<Transform> toKill = new List<Transform>();
         for (int i = 0; i < UnitEnemyList.Count; i++)
         {
             if (UnitEnemyList[i].GetComponent<MechaAI>())
             {
-                ats.Add(UnitEnemyList[i]);
+                toKill.Add(UnitEnemyList[i]);
             }
         }
-        while (ats.Count > 0)
+        while (toKill.Count > 0)
         {
-            ats[0].GetComponent<UnitAI>().Hurt(50000);
-            ats.RemoveAt(0);
+            toKill[0].GetComponent<UnitAI>().Hurt(50000);
+            toKill.RemoveAt(0);
         }
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Static store of per-unit stat upgrades, one Vector4 per entity type (x health, y damage, z
-/// attack speed, w armor).
+/// attack range, w attack speed).
 /// </summary>
 public static class UpgradeHistory
 {
@@ -21,7 +21,7 @@ public static class UpgradeHistory
         All,
     }
 
-    // Vecteur 4 now represents Max Health, Damage, Attack Speed, and Armor
+    // Vecteur 4 now represents Max Health, Damage, Attack Range, and Attack Speed
     private static Vector4 soldierUpgrade = new Vector4(0, 0, 0, 0);
     private static Vector4 mechaUpgrade = new Vector4(0, 0, 0, 0);
     private static Vector4 healerUpgrade = new Vector4(0, 0, 0, 0);
@@ -46,19 +46,19 @@ public static class UpgradeHistory
     {
         Vector4 upgrade = GetEntityUpgrade(_entityType);
         Vector2 healthAndDamage = new Vector2(upgrade.x, upgrade.y);
-        Vector2 attackSpeedAndArmor = new Vector2(upgrade.z, upgrade.w);
+        Vector2 rangeAndAttackSpeed = new Vector2(upgrade.z, upgrade.w);
 
         // A Vector4 is stored as two Vector2 saveables under the keys "Type.x" and "Type.y";
         // LoadUpgrade must read back the same keys.
         SaveSystem.AddObjectToSaveable(healthAndDamage, _entityType.ToString() + ".x");
-        SaveSystem.AddObjectToSaveable(attackSpeedAndArmor, _entityType.ToString() + ".y");
+        SaveSystem.AddObjectToSaveable(rangeAndAttackSpeed, _entityType.ToString() + ".y");
     }
 
     public static void LoadUpgrade(EntityType _entityType)
     {
         Vector2 healthAndDamage = SaveSystem.GetSaveable<Vector2>(_entityType.ToString() + ".x");
-        Vector2 attackSpeedAndArmor = SaveSystem.GetSaveable<Vector2>(_entityType.ToString() + ".y");
-        Vector4 upgrade = new Vector4(healthAndDamage.x, healthAndDamage.y, attackSpeedAndArmor.x, attackSpeedAndArmor.y);
+        Vector2 rangeAndAttackSpeed = SaveSystem.GetSaveable<Vector2>(_entityType.ToString() + ".y");
+        Vector4 upgrade = new Vector4(healthAndDamage.x, healthAndDamage.y, rangeAndAttackSpeed.x, rangeAndAttackSpeed.y);
 
         // The saved upgrade replaces this type's own, and leaves the other types as they are.
         entityUpgrade[_entityType] = upgrade;
