@@ -30,7 +30,7 @@ public class CamMovement : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        zoomLimit = new Vector2(250.0f, 750.0f); ;
+        zoomLimit = new Vector2(250.0f, 750.0f);
         cam = GetComponent<Camera>();
         limMin = Vector2.zero;
         limMax = Vector2.zero;
@@ -104,7 +104,7 @@ public class CamMovement : MonoBehaviour
         }
 
         /*Move Zoom*/
-        targetZoom -= Input.mouseScrollDelta.y * Time.unscaledDeltaTime * 5000.0f; ;
+        targetZoom -= Input.mouseScrollDelta.y * Time.unscaledDeltaTime * 5000.0f;
         // Zoom stays between 250 and 750 world units of half-height.
         targetZoom = Mathf.Clamp(targetZoom, zoomLimit.x, zoomLimit.y);
         cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, targetZoom, Time.unscaledDeltaTime * 15.0f);
@@ -134,10 +134,10 @@ public class CamMovement : MonoBehaviour
         // read.
         yield return null;
         FindObjectOfType<SkillTree>().SetupSkills();
-        GameObject obj = GameObject.Find("Tree");
+        GameObject tree = GameObject.Find("Tree");
         limMin = Vector2.zero;
         limMax = Vector2.zero;
-        foreach (Transform child in obj.transform)
+        foreach (Transform child in tree.transform)
         {
             RectTransform rect = child.GetComponent<RectTransform>();
             Vector3 pos = rect.TransformPoint(rect.rect.center);

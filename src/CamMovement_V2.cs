@@ -64,7 +64,7 @@ public class CamMovement_V2 : MonoBehaviour
     {
         treeT = tree.GetChild(1).GetComponent<RectTransform>();
         treeS = tree.GetComponent<SkillTree_V2>();
-        treeCorners = tree.GetChild((3));
+        treeCorners = tree.GetChild(3);
         treeCornerMin = treeCorners.GetChild(0);
         treeCornerMax = treeCorners.GetChild(1);
         // Zoom starts from the canvas scale factor so the first frame does not jump.

@@ -135,7 +135,6 @@ public class ChangeKeybind : MonoBehaviour
                         {
                             Transform child = transform.GetChild(i);
                             TextMeshProUGUI SubText = child.GetChild(1).GetComponentInChildren<TextMeshProUGUI>();
-                            string tempActionName = child.name.Replace("Group", "");
 
                             AddKeyInConflict(tempDictionary, SubText.text, child);
                         }

@@ -26,8 +26,6 @@ public class DescriptionPanel : MonoBehaviour
         // The closed position mirrors the open one across the anchor on x.
         posStart = new Vector3(-posEnd.x, posEnd.y, posEnd.z);
         t = 0.0f;
-
-        TMP_TextInfo info = description.textInfo;
     }
 
     // Update is called once per frame

@@ -56,8 +56,7 @@ public class FlameThrower : Defense
                     state = DefensesState.Idle;
                     break;
                 }
-                Vector3 pos = targetList[0].transform.position;
-                TargetEnemies(pos);
+                TargetEnemies(targetList[0].transform.position);
                 if (cooldown >= cooldownMax) state = DefensesState.Attack;
                 break;
             case DefensesState.Attack:

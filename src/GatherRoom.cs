@@ -343,7 +343,7 @@ public class GatherRoom : Structure
                     if (Grid.Instance.GetCellType(pos_x + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].x), pos_y + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].y)) == CellType.AdjScrap
                     || Grid.Instance.GetCellType(pos_x + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].x), pos_y + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].y)) == CellType.Scrap)
                     {
-                        minerals[i] = Mineral.Scrap; ;
+                        minerals[i] = Mineral.Scrap;
                         minerals_Value[i] = Grid.Instance.GetCellMineral(pos_x + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].x), pos_y + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].y));
                     }
                     else if (Grid.Instance.GetCellType(pos_x + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].x), pos_y + Mathf.CeilToInt(room.roomSuppr_Rotation_4[i].y)) == CellType.AdjCrystaline
@@ -377,10 +377,10 @@ public class GatherRoom : Structure
     /// The saved bonus is restored as is, without rescanning deposits; the room is not set active
     /// here.
     /// </summary>
-    public void LoadFromFile(int _value_1, int _value_2)
+    public void LoadFromFile(int _extract, int _bonus)
     {
-        extract = (Mineral)_value_1;
-        bonus = _value_2;
+        extract = (Mineral)_extract;
+        bonus = _bonus;
         if(extract == Mineral.Crystaline)
         {
             CrystStruct.SetActive(true);

@@ -85,7 +85,7 @@ public class Grid : MonoBehaviour
                     // Dividing by 0.3 spreads neighbouring cells about 3.3 units apart in noise
                     // space, and the random offset of up to 100000 added to each sample makes
                     // neighbouring values largely unrelated.
-                    Vector2 pos = new Vector2((float)x / 0.3f, (float)y / 0.3f);
+                    Vector2 pos = new Vector2(x / 0.3f, y / 0.3f);
                     float noise = Mathf.PerlinNoise(pos.x + Random.Range(-100000, 100000), pos.y + Random.Range(-100000, 100000));
                     grid[x, y].noiseValue = noise;
 
@@ -161,9 +161,8 @@ public class Grid : MonoBehaviour
 
                 for (int k = 0; k < cardinalRandomArr.Length; k++)
                 {
-                    // Walks from the far end of the arm inward; cell j gets a bonus of j/2, so an
-                    // arm of 4 gives 2, 1.5, 1, 0.5 going outward from nearest to farthest... read
-                    // as: farther cells get larger values.
+                    // Walks from the far end of the arm inward; the cell j away gets a bonus of j/2,
+                    // so an arm of 4 gives 0.5, 1, 1.5, 2 from nearest to farthest.
                     for (int j = cardinalRandomArr[k]; j > 0; j--)
                     {
                         Vector2Int pos = new Vector2Int(x, y);
@@ -291,13 +290,13 @@ public class Grid : MonoBehaviour
     /// </summary>
     void ReadPerFrame()
     {
-        int value = 0;
+        int cellsStreamed = 0;
         for (int i = 0; i < cellLoadedPerFrame; i++)
         {
             if (currIndexStream.x < gridSize.x)
             {
                 MapRead.Instance.GenerateMap(currIndexStream.x, currIndexStream.y, grid[currIndexStream.x, currIndexStream.y].rotationState);
-                value++;
+                cellsStreamed++;
                 currIndexStream.y++;
                 // At the end of the last column y stays at gridSize.y, and the x check on the next
                 // call then ends the streaming.
@@ -359,7 +358,7 @@ public class Grid : MonoBehaviour
 
         // currLoading counts cells streamed; GetProgressionLoading divides it by the cell count to
         // get 0..1.
-        currLoading += value;
+        currLoading += cellsStreamed;
     }
 
     /// <summary>

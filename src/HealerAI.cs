@@ -59,16 +59,16 @@ public class HealerAI : UnitAI
     
     protected override void CheckClosestTarget(System.Collections.Generic.List<Transform> _enemies)
     {
-        float distanceLaunch = Mathf.Infinity;
+        float closestTargetDist = Mathf.Infinity;
         foreach (Transform t in _enemies)
         {
             // The name check skips the healer itself.
             if (t == null || name == t.name) continue;
-            float chosenDistance = distanceLaunch;
-            if (CheckInRange(t.transform.position, ref distanceLaunch, t.GetComponent<ISize>().GetEntityRadius(), true))
+            float chosenDistance = closestTargetDist;
+            if (CheckInRange(t.transform.position, ref closestTargetDist, t.GetComponent<ISize>().GetEntityRadius(), true))
             {
                 UnitAI unitAI = t.GetComponent<UnitAI>();
-                // Only a living, wounded unit becomes the target. Otherwise distanceLaunch goes
+                // Only a living, wounded unit becomes the target. Otherwise closestTargetDist goes
                 // back to the chosen target's, so only a nearer wounded unit can replace it.
                 if (unitAI != null && unitAI.Health > 0 && unitAI.Health < unitAI.HealthMax)
                 {
@@ -76,7 +76,7 @@ public class HealerAI : UnitAI
                 }
                 else
                 {
-                    distanceLaunch = chosenDistance;
+                    closestTargetDist = chosenDistance;
                 }
             }
         }
@@ -137,31 +137,28 @@ public class HealerAI : UnitAI
 
     protected override bool CanUnitAttack()
     {
-        switch (base.CanUnitAttack())
+        if (!base.CanUnitAttack())
         {
-            case true:
-            {
-                var _unit = ((MonoBehaviour)target).GetComponent<UnitAI>();
-                // To avoid multiple healers heal a unit at a time
-                if (_unit)
-                {
-                    // A target that is already full or has no max health is dropped, and the
-                    // healer goes back to idle unless it is dead.
-                    if (_unit.Health >= _unit.HealthMax || _unit.HealthMax <= 0)
-                    {
-                        UnsubscribeTarget();
-                        if (CurrentState != State.Dead)
-                        {
-                            StateMachine = State.Idle;
-                        }
-                        return false;
-                    }
-                }
-                return true;
-            }
-            default:
-                return false;
+            return false;
         }
+
+        var _unit = ((MonoBehaviour)target).GetComponent<UnitAI>();
+        // To avoid multiple healers heal a unit at a time
+        if (_unit)
+        {
+            // A target that is already full or has no max health is dropped, and the
+            // healer goes back to idle unless it is dead.
+            if (_unit.Health >= _unit.HealthMax || _unit.HealthMax <= 0)
+            {
+                UnsubscribeTarget();
+                if (CurrentState != State.Dead)
+                {
+                    StateMachine = State.Idle;
+                }
+                return false;
+            }
+        }
+        return true;
     }
     
     public override void Hurt(float _damage, Interfaces.IDamageable _attacker, bool _stun, float _stunDuration)

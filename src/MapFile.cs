@@ -56,9 +56,7 @@ public static class MapFile
 
         using (StreamReader reader = new StreamReader(Application.streamingAssetsPath + "/MapFile.txt"))
         {
-            string jsonString = reader.ReadToEnd();
-            MapToJson mudList = JsonUtility.FromJson<MapToJson>(jsonString);
-            return mudList;
+            return JsonUtility.FromJson<MapToJson>(reader.ReadToEnd());
         }
     }
 

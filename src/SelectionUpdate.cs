@@ -9,14 +9,14 @@ public class SelectionUpdate : MonoBehaviour
     Image image;
     Material material;
     float t;
-    bool state;
+    bool shown;
     // Start is called before the first frame update
     void Start()
     {
         image = GetComponent<Image>();
         material = image.material;
         t = 0.2f;
-        state = true;
+        shown = true;
     }
 
     // Update is called once per frame
@@ -24,7 +24,7 @@ public class SelectionUpdate : MonoBehaviour
     {
         // Rises at 1 per second while shown and falls at 4 per second after StartDestroy; it
         // starts at 0.2 and is capped at 1.
-        t += Time.unscaledDeltaTime * 1f * (-4+5* System.Convert.ToInt32(state));
+        t += Time.unscaledDeltaTime * (-4+5* System.Convert.ToInt32(shown));
         t = Mathf.Min(t,1.0f);
         if(t < 0.0f)
         {
@@ -40,7 +40,7 @@ public class SelectionUpdate : MonoBehaviour
 
     public void StartDestroy()
     {
-        state = false;
+        shown = false;
     }
     float easeOutExpo(float t) { return (t == 1.0f) ? 1.0f : 1.0f - Mathf.Pow(2.0f, -10.0f * t); }
 

@@ -58,10 +58,8 @@ public class TargetDetection : MonoBehaviour
                     }
                 }
                 // A wall, another enemy in front or a dead one: the enemy is dropped.
-                {
-                    defense.DeleteTarget(other.gameObject);
-                    other.gameObject.GetComponent<EnemiesEntity>().DeleteIsTarget(defense.gameObject);
-                }
+                defense.DeleteTarget(other.gameObject);
+                other.gameObject.GetComponent<EnemiesEntity>().DeleteIsTarget(defense.gameObject);
             }
         }
     }

@@ -61,11 +61,8 @@ public class TargetRange : MonoBehaviour
                     }
                 }
                 // Blocked, hidden behind another defense or dead: the defense is dropped.
-                {
-                    enemy.DeleteTarget(other.gameObject);
-                    other.gameObject.GetComponent<Defense>().DeleteIsTarget(enemy.gameObject);
-                }
-                    
+                enemy.DeleteTarget(other.gameObject);
+                other.gameObject.GetComponent<Defense>().DeleteIsTarget(enemy.gameObject);
             }
         }
     }

@@ -9,7 +9,7 @@ public abstract class UnitAI : EntityAI, Interfaces.IMovable
     
     /* ---------------------------------------------------------------------------- */
 
-    [HeaderAttribute("AI")]
+    [Header("AI")]
     [SerializeField]
     private float StationaryTolerance = 0.005f;
     [SerializeField]
@@ -313,21 +313,21 @@ public abstract class UnitAI : EntityAI, Interfaces.IMovable
         }
         
         float dist = Vector3.Distance(((MonoBehaviour)target).transform.position, transform.position);
-        float radius2;
+        float targetRadius;
         // Units use their own radius; anything else, such as a room, uses the full x size of its
         // box collider.
         if (((MonoBehaviour)target).GetComponent<EntityAI>() || ((MonoBehaviour)target).GetComponent<WorkerAI>())
         {
-            radius2 = ((ISize)target).GetEntityRadius();
+            targetRadius = ((ISize)target).GetEntityRadius();
         }
         else
         {
-            radius2 = ((MonoBehaviour)target).GetComponent<BoxCollider>().size.x;
+            targetRadius = ((MonoBehaviour)target).GetComponent<BoxCollider>().size.x;
         }
 
         // In reach when the centres are closer than attack range plus both radii; with range 2,
         // own radius 0.5 and target radius 1, that is under 3.5.
-        if (dist < AtkRange + capsuleCollider.radius + radius2)
+        if (dist < AtkRange + capsuleCollider.radius + targetRadius)
         {
             attemptsToReachTarget = 0;
             flockAgent.StopMove(true, false);

@@ -165,9 +165,7 @@ public class UnitManager : MonoBehaviour
         // The upper bound is exclusive, so the index is 1 to 8. For example, 3 is inserted before
         // "_" to give "OrderUnit3_UI".
         int _randomOrderIndex = UnityEngine.Random.Range(1, 9);
-        string _newOrderString = "OrderUnit_UI"
+        return "OrderUnit_UI"
             .Insert("OrderUnit_UI".IndexOf("_"), _randomOrderIndex.ToString());
-
-        return _newOrderString;
     }
 }

@@ -52,12 +52,7 @@ static class WaveManager
     {
         using (StreamReader reader = new StreamReader(Application.streamingAssetsPath + "/Waves/" + fileName))
         {
-            WaveDatabase waveDatabase = new WaveDatabase();
-            waveDatabase = JsonUtility.FromJson<WaveDatabase>(reader.ReadToEnd());
-            if(waveDatabase == null)
-                return null;
-
-            return waveDatabase;
+            return JsonUtility.FromJson<WaveDatabase>(reader.ReadToEnd());
         }
     }
 

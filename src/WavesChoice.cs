@@ -27,7 +27,6 @@ public class WavesChoice : MonoBehaviour
         // Unity .meta files share the folder and are skipped so they get no button.
         string[] fileNames = Directory.GetFiles(filePath).Where(x => !x.Contains(".meta")).ToArray();
 
-        int id = 0;
         float x = 450f;
         float y = 0f;
 
@@ -39,7 +38,6 @@ public class WavesChoice : MonoBehaviour
             // The label is the bare file name; Update adds ".txt" back to rebuild the path.
             newWave.GetComponentInChildren<TextMeshProUGUI>().text = file.Replace(filePath, "").Replace(".txt", "");
             Waves.Add(newWave);
-            ++id;
             y -= 100f;
         }
 

@@ -8,11 +8,11 @@ public class WorkerAI : MonoBehaviour, Interfaces.ISelectable, Interfaces.IDamag
     /// </summary>
     private static readonly int RepairAnim = Animator.StringToHash("Repair");
 
-    [HeaderAttribute("AI")]
+    [Header("AI")]
     [SerializeField]
     private float NotifyAlliesDistance;
-    [HeaderAttribute("Stats")]
-    [SerializeField] [RangeAttribute(0, 100)]
+    [Header("Stats")]
+    [SerializeField] [Range(0, 100)]
     public float Health;
     [HideInInspector]
 	public float HealthMax;
@@ -20,11 +20,11 @@ public class WorkerAI : MonoBehaviour, Interfaces.ISelectable, Interfaces.IDamag
     [HideInInspector]
     public bool IsDead;
 
-    [HeaderAttribute("Timers")]
+    [Header("Timers")]
     [SerializeField]
     private float DeathDelay;
 
-    [HeaderAttribute("Others")]
+    [Header("Others")]
     [SerializeField]
     private GameObject SelectGo;
     [SerializeField]
@@ -187,9 +187,9 @@ public class WorkerAI : MonoBehaviour, Interfaces.ISelectable, Interfaces.IDamag
             gameObject.layer = 0;
 
             //save
-            foreach (var VARIABLE in SaveRoomManager.Instance.gm)
+            foreach (var room in SaveRoomManager.Instance.gm)
             {
-                VARIABLE.GetComponent<Structure>().RemoveWorker(gameObject);
+                room.GetComponent<Structure>().RemoveWorker(gameObject);
             }
             
             //event

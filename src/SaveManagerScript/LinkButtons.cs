@@ -57,7 +57,7 @@ namespace SaveManagerScript
             GameObject scrollBar = Resources.ScrollBar;
             ScrollHandle scrollHandle = scrollBar.GetComponentInChildren<ScrollHandle>();
             scrollBar.GetComponent<Scrollbar>().value = 0.999f;
-            scrollHandle.GetComponent<ScrollHandle>().Update();
+            scrollHandle.Update();
 
         }
         public void Close_SaveBrowser()
