@@ -59,16 +59,15 @@ public class Block : CellStat
                 if (pos.x + j >= 0 && pos.x + j < Grid.Instance.GetGridSize().x-range-1 &&
                     pos.y + i >= 0 && pos.y + i < Grid.Instance.GetGridSize().y-range-1   )
                 {
-                    // Two corner offsets of that square are skipped: (2, 2) and (-2, -2).
                     if (Mathf.Abs(j + i) != 4 ||
                                 (j != 0 || i != 2) && (j != 2 || i != 0)
                     )
                     {
                         if (j != 0 || i != 0)
                         {
-                            // Cell types above 5 count as rooms for revealing; once revealed, the
+                            // Cell types after Limit count as rooms for revealing; once revealed, the
                             // block is never hidden again here.
-                            if ((int)Grid.Instance.GetCellType(pos.x + j, pos.y + i) > 5 &&
+                            if (Grid.Instance.GetCellType(pos.x + j, pos.y + i) > CellType.Limit &&
                             Grid.Instance.GetConnectedRoom(pos.x + j, pos.y + i))
                             {
                                 transform.GetChild(0).gameObject.layer = LayerMask.NameToLayer("Wilderness");

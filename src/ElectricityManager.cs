@@ -144,7 +144,7 @@ public class ElectricityManager : MonoBehaviour
     /// </summary>
     private bool IsRoomCell(int x, int y)
     {
-        return (int)Grid.Instance.GetCellType(x, y) > (int)CellType.Limit;
+        return Grid.Instance.GetCellType(x, y) > CellType.Limit;
     }
 
     private bool CanCarryPower(Vector2Int room)

@@ -112,24 +112,24 @@ public class Enter_Door : Structure, IScenariumable
 
     }
 
-    void EnemySpawn(int _name)
+    void EnemySpawn(Enemies _name)
     {
         // A copy of the spawn point; every enemy appears at the same position.
-        Vector3 randPos = new Vector3(spawn.position.x, spawn.position.y, spawn.position.z);
-        // Enemy name 0 and 1 map to their own flocks; any other value falls through to the third
+        Vector3 spawnPos = spawn.position;
+        // SOLDIER and HEALER map to their own flocks; any other value falls through to the third
         // prefab and flock.
         switch (_name)
         {
-            case 0:
-                UnitSelection.Instance.AlienFlock.InstantiateFlockAgent(prefab[0], randPos);
+            case Enemies.SOLDIER:
+                UnitSelection.Instance.AlienFlock.InstantiateFlockAgent(prefab[0], spawnPos);
                 break;
 
-            case 1:
-                UnitSelection.Instance.EnemyHealerFlock.InstantiateFlockAgent(prefab[1], randPos);
+            case Enemies.HEALER:
+                UnitSelection.Instance.EnemyHealerFlock.InstantiateFlockAgent(prefab[1], spawnPos);
                 break;
 
             default:
-                UnitSelection.Instance.EnemyMechaFlock.InstantiateFlockAgent(prefab[2], randPos);
+                UnitSelection.Instance.EnemyMechaFlock.InstantiateFlockAgent(prefab[2], spawnPos);
                 break;
         }
         // The wave only advances once this count drops back to zero.
@@ -141,7 +141,7 @@ public class Enter_Door : Structure, IScenariumable
         {
             // Spawns the head of the queue and removes it; the spawn timer is only reloaded while
             // enemies remain, and the step is dropped on a later frame by StepListGestion.
-            EnemySpawn((int)currentStep[0].Enemies[0].Name);
+            EnemySpawn(currentStep[0].Enemies[0].Name);
             currentStep[0].Enemies.RemoveAt(0);
             if (currentStep[0].Enemies.Count > 0)
             {
@@ -319,10 +319,10 @@ public class Enter_Door : Structure, IScenariumable
     /// <summary>
     /// Expects a valid wave index with a non-empty first step, as saved by WaveGestion.
     /// </summary>
-    public void LoadFromFile(int _value_1)
+    public void LoadFromFile(int _wave)
     {
 
-        currentWave = _value_1;
+        currentWave = _wave;
         WaveTimer.Instance.SetWave(currentWave + 1, WaveManager.Data.Waves.Count);
 
         waveTimer = WaveManager.Data.Waves[currentWave].Timer;

@@ -9,7 +9,7 @@ public class FlagLogo : MonoBehaviour
     void Start()
     {
         // Only faction values 0 to 3 have a flag; any other value shows none.
-        if((int)GameManager.Instance.Faction < 4)
+        if(GameManager.Instance.Faction < Factions.NONE)
         {
             factionFlag[(int)GameManager.Instance.Faction].SetActive(true);
         }

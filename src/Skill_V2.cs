@@ -57,7 +57,7 @@ public class Skill_V2 : MonoBehaviour
         tree = transform.parent.parent.GetComponent<SkillTree_V2>();
         camera = transform.parent.parent.parent.GetChild(0).GetComponent<Camera>();
         float value = System.Convert.ToInt32(data.acquired);
-        SetLinksFill(1f * value);
+        SetLinksFill(value);
         backFill.GetComponent<Image>().fillAmount = value;
         ApplyIllustration();
         illustration.GetComponent<Image>().color = Color.white * (.5f + .5f * System.Convert.ToInt32(data.unlocked));
@@ -144,10 +144,10 @@ public class Skill_V2 : MonoBehaviour
                 EventSystem.current.RaycastAll(pointerEventData, results);
                 // SingleOrDefault throws if more than one hit is named "Sprite"; a missing hit
                 // yields a default result whose gameObject is null.
-                var tmp = results.SingleOrDefault(x => x.gameObject.name == "Sprite");
-                if(tmp.gameObject != null)
+                var spriteHit = results.SingleOrDefault(x => x.gameObject.name == "Sprite");
+                if(spriteHit.gameObject != null)
                 {
-                    Skill_V2 req = tmp.gameObject.GetComponentInParent<Skill_V2>();
+                    Skill_V2 req = spriteHit.gameObject.GetComponentInParent<Skill_V2>();
                     data.requirements.Add(req.GetData().id);
                     req.GetData().unlockables.Add(data.id);
                     tree.UpdateGO();
@@ -266,15 +266,15 @@ public class Skill_V2 : MonoBehaviour
     {
         // The clone copies this node's serialized data, so id, links, depth and state are
         // overwritten below before Setup.
-        GameObject tmp = Instantiate(gameObject);
-        tmp.GetComponent<Skill_V2>().tree = tree;
-        SkillData_V2 newData = tmp.GetComponent<Skill_V2>().data;
+        GameObject newSkill = Instantiate(gameObject);
+        newSkill.GetComponent<Skill_V2>().tree = tree;
+        SkillData_V2 newData = newSkill.GetComponent<Skill_V2>().data;
         // DestroyImmediate is used so the copied links are gone before LinkSetup counts child 0.
-        foreach(Transform child in tmp.transform.GetChild(0))
+        foreach(Transform child in newSkill.transform.GetChild(0))
         {
             DestroyImmediate(child.gameObject);
         }
-        tmp.transform.SetParent(tree.transform.GetChild(1));
+        newSkill.transform.SetParent(tree.transform.GetChild(1));
         newData.id = tree.GetNewId();
         newData.requirements = new List<int>() { data.id };
         newData.unlockables = new List<int>();
@@ -282,11 +282,11 @@ public class Skill_V2 : MonoBehaviour
         newData.acquired = false;
         // The new child is already buyable if its only requirement, this node, is acquired.
         newData.unlocked = data.acquired;
-        tmp.GetComponent<Skill_V2>().Setup(newData);
-        tmp.transform.GetChild(0).gameObject.SetActive(true);
-        tmp.transform.position = transform.position + new Vector3(0, 150, 0);
-        tmp.transform.localScale = Vector3.one;
-        tmp.GetComponent<Skill_V2>().LinkSetup();
+        newSkill.GetComponent<Skill_V2>().Setup(newData);
+        newSkill.transform.GetChild(0).gameObject.SetActive(true);
+        newSkill.transform.position = transform.position + new Vector3(0, 150, 0);
+        newSkill.transform.localScale = Vector3.one;
+        newSkill.GetComponent<Skill_V2>().LinkSetup();
         if(data.unlockables == null)
         {
             data.unlockables = new List<int>();
@@ -298,8 +298,8 @@ public class Skill_V2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Children are re-linked first, then walked breadth-first; a child is destroyed only when none
-    /// of its remaining requirements is marked destroyed, and its own children are queued either
+    /// Children are re-linked first, then walked breadth-first; a child is destroyed only when every
+    /// one of its remaining requirements is marked destroyed, and its own children are queued either
     /// way.
     /// </summary>
     public void Delete()//Delete & Create a queue and parse for every unlockable skill if there is no other parent to remove these too
@@ -326,15 +326,15 @@ public class Skill_V2 : MonoBehaviour
             do
             {
                 GameObject cur = deleteQueue.Dequeue();
-                bool deletion = false;
+                bool hasLiveRequirement = false;
                 foreach (int id in cur.GetComponent<Skill_V2>().GetData().requirements)
                 {
                     if (!tree.FindSkill(id).GetComponent<Skill_V2>().GetState())
                     {
-                        deletion = true;
+                        hasLiveRequirement = true;
                     }
                 }
-                if (!deletion)
+                if (!hasLiveRequirement)
                 {
                     cur.GetComponent<Skill_V2>().DestroySkill();
                 }
@@ -425,11 +425,11 @@ public class Skill_V2 : MonoBehaviour
             }
         }
 
-        // Types from 15 up map to room indices starting at 0; types 6 to 13 map to build tabs 0 to
-        // 7.
-        if ((int)data.type >= 15)
+        // Types from UnlockConnector up map to room indices starting at 0; types NbrConnector to
+        // NbrWorkshop map to build tabs 0 to 7.
+        if (data.type >= UpgradeType.UnlockConnector)
         {
-            TierBuilding.Instance.UnlockRoom((int)data.type - 15,true);
+            TierBuilding.Instance.UnlockRoom((int)data.type - (int)UpgradeType.UnlockConnector,true);
 
             if (data.name == "Bedding")
             {
@@ -437,10 +437,10 @@ public class Skill_V2 : MonoBehaviour
             }
         }
 
-        if((int)data.type >= 6 && (int)data.type <= 13)
+        if(data.type >= UpgradeType.NbrConnector && data.type <= UpgradeType.NbrWorkshop)
         {
             //building
-            GameController.Instance.UpgradeBuildTabValue((int)data.type - 6, 2);
+            GameController.Instance.UpgradeBuildTabValue((int)data.type - (int)UpgradeType.NbrConnector, 2);
         } 
 
         if (data.type == UpgradeType.Generator)
@@ -459,10 +459,8 @@ public class Skill_V2 : MonoBehaviour
 
     private IEnumerator PlayGetAnim()//Small animation when unlocking a skill
     {
-        var curScale = illustration.localScale;
         do
         {
-            curScale = Vector3.Lerp(curScale, Vector3.one, Time.unscaledDeltaTime * 15);
             illustration.localScale = Vector3.Lerp(illustration.localScale, Vector3.one, Time.unscaledDeltaTime * 15);
             backFill.transform.localScale = Vector3.Lerp(backFill.transform.localScale, Vector3.one * 1.1f, Time.unscaledDeltaTime * 15);
             yield return null;
@@ -523,9 +521,9 @@ public class Skill_V2 : MonoBehaviour
 
                 // Converts the fill fraction to an angle starting at the bottom, e.g. 0.25 fill
                 // places the effect at the right edge of a circle of radius 100.
-                var a = (backFillI.fillAmount * 360 - 90) * Mathf.Deg2Rad;
+                var angle = (backFillI.fillAmount * 360 - 90) * Mathf.Deg2Rad;
 
-                backFX.position = transform.position + new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 100;
+                backFX.position = transform.position + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * 100;
                 illustration.localScale = Vector3.one + new Vector3(0.25f, 0.25f, 0) * EaseInQuad(t);
                 backFill.transform.localScale = Vector3.one + new Vector3(0.25f, 0.25f, 0) * EaseInQuad(t) * 1.5f;
                 yield return null;
@@ -623,15 +621,15 @@ public class Skill_V2 : MonoBehaviour
         // right after it.
         int id = (int)data.type * 2;
 
-        illuFill.sprite = iconesList[(id + 1)];
+        illuFill.sprite = iconesList[id + 1];
 
         if (data.acquired)
         {
-            illustration.GetComponent<Image>().sprite = iconesList[(id + 1)];
+            illustration.GetComponent<Image>().sprite = iconesList[id + 1];
         }
         else
         {
-            illustration.GetComponent<Image>().sprite = iconesList[(id)];
+            illustration.GetComponent<Image>().sprite = iconesList[id];
 
         }
     }
